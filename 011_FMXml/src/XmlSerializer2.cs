@@ -1,0 +1,145 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+
+namespace FMXml
+{
+    /// <summary>
+    /// Saves and restores the [SerializableProperty] properties of an object, recursively. Values with a
+    /// string converter are text, lists are "Item" elements, structs without such properties are their
+    /// public fields; an element whose value is not of the declared type names its type.
+    /// </summary>
+    public static class XmlSerializer2
+    {
+        private const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+        public static void SaveFile(string fileName, object o)
+        {
+            XmlDocument doc = new XmlDocument();
+            Save(doc, o, o.GetType().Name);
+            doc.Save(fileName);
+        }
+
+        public static T LoadFile<T>(string fileName)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+            doc.Load(fileName);
+            return (T)Load(doc.DocumentElement, null, typeof(T));
+        }
+
+        /// <summary>Writes o as element name under parent (a document or an element).</summary>
+        public static XmlElement Save(XmlNode parent, object o, string name, Type declared = null)
+        {
+            if (o == null)
+                return null;
+            IXmlSelfSerializer self = o as IXmlSelfSerializer;
+            if (self != null)
+            {
+                self.SaveXml(parent, name);
+                return null;
+            }
+            XmlDocument doc = parent as XmlDocument ?? parent.OwnerDocument;
+            XmlElement e = (XmlElement)parent.AppendChild(doc.CreateElement(name));
+            Type t = o.GetType();
+            if (t != declared)
+                e.SetAttribute("type", t.FullName + ", " + t.Assembly.GetName().Name);
+            if (IsText(t))
+                e.InnerText = TypeDescriptor.GetConverter(t).ConvertToInvariantString(o);
+            else if (o is IEnumerable)
+            {
+                foreach (object item in (IEnumerable)o)
+                    Save(e, item, "Item", ElementType(t));
+            }
+            else
+            {
+                foreach (PropertyInfo p in Properties(t))
+                    Save(e, p.GetValue(o, null), p.Name, p.PropertyType);
+                if (t.IsValueType && !Properties(t).Any())
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
+                        Save(e, f.GetValue(o), f.Name, f.FieldType);
+            }
+            return e;
+        }
+
+        /// <summary>
+        /// Reads the value of element e; existing, when of the element's type, is filled in place.
+        /// </summary>
+        public static object Load(XmlElement e, object existing, Type declared)
+        {
+            string typeName = e.GetAttribute("type");
+            Type t = typeName.Length > 0 ? Type.GetType(typeName, true) : declared;
+            if (IsText(t))
+                return TypeDescriptor.GetConverter(t).ConvertFromInvariantString(e.InnerText);
+            if (typeof(IEnumerable).IsAssignableFrom(t))
+                return LoadList(e, existing, t);
+            object o = existing != null && existing.GetType() == t ? existing : Activator.CreateInstance(t, true);
+            foreach (XmlElement child in e.ChildNodes.OfType<XmlElement>())
+            {
+                PropertyInfo p = Properties(t).FirstOrDefault(pi => pi.Name == child.Name);
+                if (p != null)
+                {
+                    object old = p.GetValue(o, null);
+                    IXmlSelfSerializer self = old as IXmlSelfSerializer;
+                    if (self != null)
+                        self.LoadXml(e, child.Name);
+                    else if (p.GetSetMethod(true) != null)
+                        p.SetValue(o, Load(child, old, p.PropertyType), null);
+                    else if (old != null)
+                        Load(child, old, p.PropertyType);
+                    continue;
+                }
+                FieldInfo f = t.IsValueType ? t.GetField(child.Name) : null;
+                if (f != null)
+                    f.SetValue(o, Load(child, f.GetValue(o), f.FieldType));
+            }
+            return o;
+        }
+
+        private static object LoadList(XmlElement e, object existing, Type t)
+        {
+            Type et = ElementType(t);
+            List<object> items = e.ChildNodes.OfType<XmlElement>().Select(c => Load(c, null, et)).ToList();
+            if (t.IsArray)
+            {
+                Array a = Array.CreateInstance(et, items.Count);
+                for (int i = 0; i < items.Count; i++)
+                    a.SetValue(items[i], i);
+                return a;
+            }
+            object list = existing != null && existing.GetType() == t ? existing : Activator.CreateInstance(t, true);
+            t.GetMethod("Clear", Type.EmptyTypes).Invoke(list, null);
+            MethodInfo add = t.GetMethod("Add", new Type[] { et }) ?? t.GetMethod("AddLast", new Type[] { et });
+            foreach (object item in items)
+                add.Invoke(list, new object[] { item });
+            return list;
+        }
+
+        private static bool IsText(Type t)
+        {
+            if (t == typeof(string) || t.IsPrimitive || t.IsEnum)
+                return true;
+            TypeConverter c = TypeDescriptor.GetConverter(t);
+            return !(c is ExpandableObjectConverter) && c.CanConvertFrom(typeof(string));
+        }
+
+        private static Type ElementType(Type t)
+        {
+            if (t.IsArray)
+                return t.GetElementType();
+            Type ie = t.GetInterfaces().Concat(new Type[] { t })
+                .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+            return ie != null ? ie.GetGenericArguments()[0] : typeof(object);
+        }
+
+        private static IEnumerable<PropertyInfo> Properties(Type t)
+        {
+            return t.GetProperties(Members).Where(p => p.GetIndexParameters().Length == 0
+                && Attribute.IsDefined(p, typeof(SerializablePropertyAttribute), true));
+        }
+    }
+}
