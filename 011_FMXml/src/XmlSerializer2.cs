@@ -59,8 +59,8 @@ namespace FMXml
             {
                 foreach (PropertyInfo p in Properties(t))
                     Save(e, p.GetValue(o, null), p.Name, p.PropertyType);
-                if (t.IsValueType && !Properties(t).Any())
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
+                if (t.IsValueType)
+                    foreach (FieldInfo f in Fields(t))
                         Save(e, f.GetValue(o), f.Name, f.FieldType);
             }
             return e;
@@ -93,7 +93,7 @@ namespace FMXml
                         Load(child, old, p.PropertyType);
                     continue;
                 }
-                FieldInfo f = t.IsValueType ? t.GetField(child.Name) : null;
+                FieldInfo f = t.IsValueType ? Fields(t).FirstOrDefault(fi => fi.Name == child.Name) : null;
                 if (f != null)
                     f.SetValue(o, Load(child, f.GetValue(o), f.FieldType));
             }
@@ -136,10 +136,22 @@ namespace FMXml
             return ie != null ? ie.GetGenericArguments()[0] : typeof(object);
         }
 
+        /// <summary>
+        /// The [SerializableProperty] properties; a class that marks none gives its public read-write ones.
+        /// </summary>
         private static IEnumerable<PropertyInfo> Properties(Type t)
         {
-            return t.GetProperties(Members).Where(p => p.GetIndexParameters().Length == 0
-                && Attribute.IsDefined(p, typeof(SerializablePropertyAttribute), true));
+            List<PropertyInfo> marked = t.GetProperties(Members).Where(p => p.GetIndexParameters().Length == 0
+                && Attribute.IsDefined(p, typeof(SerializablePropertyAttribute), true)).ToList();
+            if (marked.Count > 0 || t.IsValueType)
+                return marked;
+            return t.GetProperties().Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0);
+        }
+
+        /// <summary>A struct that marks no property is its public fields.</summary>
+        private static IEnumerable<FieldInfo> Fields(Type t)
+        {
+            return Properties(t).Any() ? Enumerable.Empty<FieldInfo>() : t.GetFields(BindingFlags.Public | BindingFlags.Instance);
         }
     }
 }

@@ -1,0 +1,9 @@
+namespace FMGraphics
+{
+    public enum HorzAlignment
+    {
+        Left,
+        Center,
+        Right
+    }
+}

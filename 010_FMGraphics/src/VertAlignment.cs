@@ -1,0 +1,9 @@
+namespace FMGraphics
+{
+    public enum VertAlignment
+    {
+        Baseline,
+        Center,
+        Cap
+    }
+}
