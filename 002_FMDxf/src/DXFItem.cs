@@ -394,7 +394,7 @@ namespace FMDxf
 					// make an array for our data
 					v = d.pi.PropertyType.GetConstructors()[ 0 ].Invoke( new object[]{ vlist.Count } );
 					for ( int x = 0; x < vlist.Count; x++ )
-					    ((dynamic)v)[ x ] = vlist[ x ];
+					    ((Array)v).SetValue( vlist[ x ], x );
 				}
 				else
 				{

@@ -23,10 +23,12 @@ namespace FMLList
         }
 
         /// <summary>
-        /// Links item before node; a null node appends. The item leaves any list it was in.
+        /// Links item before node; a null node appends. The item leaves any list it was in; before itself it stays.
         /// </summary>
         public void AddBefore(T node, T item)
         {
+            if (item == node)
+                return;
             if (item.list != null)
                 item.list.Remove(item);
             T prev = node == null ? Last : node.previous;

@@ -50,7 +50,7 @@ namespace FMXml
                 e.SetAttribute("type", t.FullName + ", " + t.Assembly.GetName().Name);
             if (IsText(t))
                 e.InnerText = TypeDescriptor.GetConverter(t).ConvertToInvariantString(o);
-            else if (o is IEnumerable)
+            else if (IsList(t))
             {
                 foreach (object item in (IEnumerable)o)
                     Save(e, item, "Item", ElementType(t));
@@ -75,7 +75,7 @@ namespace FMXml
             Type t = typeName.Length > 0 ? Type.GetType(typeName, true) : declared;
             if (IsText(t))
                 return TypeDescriptor.GetConverter(t).ConvertFromInvariantString(e.InnerText);
-            if (typeof(IEnumerable).IsAssignableFrom(t))
+            if (IsList(t))
                 return LoadList(e, existing, t);
             object o = existing != null && existing.GetType() == t ? existing : Activator.CreateInstance(t, true);
             foreach (XmlElement child in e.ChildNodes.OfType<XmlElement>())
@@ -127,6 +127,12 @@ namespace FMXml
             return !(c is ExpandableObjectConverter) && c.CanConvertFrom(typeof(string));
         }
 
+        /// <summary>An enumerable that marks no property of its own is saved element by element.</summary>
+        private static bool IsList(Type t)
+        {
+            return typeof(IEnumerable).IsAssignableFrom(t) && !Marked(t).Any();
+        }
+
         private static Type ElementType(Type t)
         {
             if (t.IsArray)
@@ -141,11 +147,16 @@ namespace FMXml
         /// </summary>
         private static IEnumerable<PropertyInfo> Properties(Type t)
         {
-            List<PropertyInfo> marked = t.GetProperties(Members).Where(p => p.GetIndexParameters().Length == 0
-                && Attribute.IsDefined(p, typeof(SerializablePropertyAttribute), true)).ToList();
+            List<PropertyInfo> marked = Marked(t).ToList();
             if (marked.Count > 0 || t.IsValueType)
                 return marked;
             return t.GetProperties().Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0);
+        }
+
+        private static IEnumerable<PropertyInfo> Marked(Type t)
+        {
+            return t.GetProperties(Members).Where(p => p.GetIndexParameters().Length == 0
+                && Attribute.IsDefined(p, typeof(SerializablePropertyAttribute), true));
         }
 
         /// <summary>A struct that marks no property is its public fields.</summary>

@@ -1,0 +1,11 @@
+namespace FMDxf
+{
+	/// <summary>The ENTITIES section: its entities.</summary>
+	[DXFType( "SECTION", "ENTITIES", "ENDSEC" )]
+	public class DXFEntities : DXFSection
+	{
+		/// <summary>the entities</summary>
+		[DXFCode( -1, false, 0 )]
+		public DXFItemList<DXFEntity> Entities { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+namespace FMDxf
+{
+	/// <summary>A section no other class reads (CLASSES, OBJECTS, ...): its items as read.</summary>
+	[DXFType( "SECTION", "*", "ENDSEC" )]
+	public class DXFGenericSection : DXFSection
+	{
+		/// <summary>the items</summary>
+		[DXFCode( -1, false, 0 )]
+		public DXFItemList<DXFItem> Items { get; set; }
+	}
+}

@@ -1,0 +1,24 @@
+using FMGeometry;
+
+namespace FMDxf
+{
+	/// <summary>A vertex of an LWPOLYLINE; Bulge shapes the segment to the next vertex.</summary>
+	public class DXFLWPolyPoint
+	{
+		/// <summary>position</summary>
+		[DXFCode( 10, true, 0 )]
+		public Vector2 Vertex { get; set; }
+
+		/// <summary>start width</summary>
+		[DXFCode( 40, false, 0 )]
+		public double StartWidth { get; set; }
+
+		/// <summary>end width</summary>
+		[DXFCode( 41, false, 0 )]
+		public double EndWidth { get; set; }
+
+		/// <summary>bulge: tangent of a quarter of the included angle</summary>
+		[DXFCode( 42, false, 0 )]
+		public double Bulge { get; set; }
+	}
+}

@@ -1,0 +1,22 @@
+namespace FMDxf
+{
+	/// <summary>A dash (positive length) or gap (negative length) of a linetype.</summary>
+	public class DXFLinetypeElement
+	{
+		/// <summary>length</summary>
+		[DXFCode( 49, true, 0 )]
+		public double Length { get; set; }
+
+		/// <summary>complex linetype element type</summary>
+		[DXFCode( 74, false, 0 )]
+		public int ComplexLinetype { get; set; }
+
+		/// <summary>X offset</summary>
+		[DXFCode( 44, false, 0 )]
+		public double Xoffset { get; set; }
+
+		/// <summary>Y offset</summary>
+		[DXFCode( 45, false, 0 )]
+		public double Yoffset { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace FMDxf
+{
+	/// <summary>linetype names</summary>
+	public enum Linetype
+	{
+		Continuous
+	}
+}
