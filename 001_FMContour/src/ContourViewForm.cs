@@ -203,6 +203,8 @@ namespace FMContour {
             }
             using (IgnorePropGridSelectionChange.Interlock()) {
                 GridItem gi = giRoot;
+                // Mono raises SelectedObjectsChanged after the first item is selected, which clears giRoot
+                for (gi = gi ?? propertyGrid1.SelectedGridItem; gi != null && gi.Parent != null; gi = gi.Parent) ;
                 foreach (object o in sel.DescendPathEnumerator()) {
                     while (true) {
                         if (gi.Expandable && !gi.Expanded) {

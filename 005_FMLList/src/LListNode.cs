@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 namespace FMLList
 {
@@ -14,10 +15,13 @@ namespace FMLList
         internal T next, previous;
 
         /// <summary>The following item, null at the end.</summary>
+        [Browsable(false)]
         public T Next { get { return next; } }
         /// <summary>The preceding item, null at the start.</summary>
+        [Browsable(false)]
         public T Previous { get { return previous; } }
         /// <summary>The list that holds this item, null when none.</summary>
+        [Browsable(false)]
         public LList<T> List { get { return list; } }
     }
 }

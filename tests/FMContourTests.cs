@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using FMContour;
+using FMGeometry;
+using FMGraphics;
+using Xunit;
+
+namespace Tests
+{
+    public class FMContourTests
+    {
+        static readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "fmc" + Guid.NewGuid().ToString("N"))).FullName;
+
+        const string Tables = "0|SECTION|2|TABLES|0|TABLE|2|LTYPE|0|LTYPE|2|DASHED|73|2|40|0.75|49|0.5|49|-0.25|0|ENDTAB|"
+            + "0|TABLE|2|LAYER|0|LAYER|2|A|62|1|6|DASHED|0|LAYER|2|B|62|5|0|ENDTAB|0|ENDSEC|";
+
+        /// <summary>A DXF file of the tables above, the blocks and the entities, each given as code|value pairs.</summary>
+        static string Dxf(string entities, string blocks = "")
+        {
+            string f = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".dxf");
+            File.WriteAllText(f, (Tables + "0|SECTION|2|BLOCKS|" + blocks + "0|ENDSEC|0|SECTION|2|ENTITIES|" + entities + "0|ENDSEC|0|EOF").Replace("|", "\n") + "\n");
+            return f;
+        }
+
+        static string Shape(ContourSet cs)
+        {
+            return string.Join(";", cs.Select(c => c.Name + ":" + c.Color.ToArgb() + ":" + string.Join(",", c.Select(p =>
+                string.Join("+", p.Select(s => s.GetType().Name + "(" + s.StartPoint + ")(" + s.EndPoint + ")"))))));
+        }
+
+        static Seg2[] Segs(Contour c) { return c.SelectMany(p => p).ToArray(); }
+
+        [Fact]
+        public void DxfOpensAndSavesAsDxfAndCxf()
+        {
+            ContourSet cs = ContourSet.LoadFile(Dxf("0|LINE|8|A|10|0|20|0|11|10|21|0|0|LINE|8|A|10|10|20|10|11|10|21|0|"
+                + "0|CIRCLE|8|B|10|5|20|5|40|2|0|TEXT|8|B|10|1|20|1|40|2|1|Hi|0|INSERT|8|B|2|SQ|10|20|20|0|",
+                "0|BLOCK|8|0|2|SQ|10|0|20|0|0|LINE|8|0|10|0|20|0|11|1|21|1|0|ENDBLK|"), 0.001);
+            Assert.Empty(cs.LoadErrors);
+            string shape = Shape(cs);
+            Assert.Equal("A:" + Color.Red.ToArgb() + ":LineSeg2(0, 0)(10, 0)+LineSeg2(10, 0)(10, 10)", shape.Split(';')[0]);
+            Assert.Equal(new[] { "A", "B" }, cs.Select(c => c.Name));
+            foreach (string ext in new[] { ".dxf", ".cxf" })
+            {
+                string f = Path.Combine(dir, "saved" + ext);
+                cs.SaveFile(f);
+                ContourSet back = ContourSet.LoadFile(f, 0.001);
+                Assert.Equal(shape, Shape(back));
+                Assert.Equal("Hi", Segs(back.Contours.Last).OfType<TextSeg2>().Single().Text);
+                Assert.Equal(new Rect2(new Vector2(20, 0), new Vector2(21, 1)), Segs(back.Contours.Last).OfType<Block>().Single().Bounds);
+            }
+        }
+
+        [Fact]
+        public void UnsupportedEntityIsReportedWithItsPlace()
+        {
+            ContourSet cs = ContourSet.LoadFile(Dxf("0|SPLINE|8|A|0|ELLIPSE|8|A|10|0|20|0|11|4|21|0|40|0.5|41|0|42|6.283185307179586|"), 0.001);
+            Assert.Equal(2, cs.LoadErrors.Count);
+            Assert.Matches(@"^\d+: unsupported entity \[SPLINE\]$", cs.LoadErrors[0]);
+            Assert.EndsWith("ELLIPSE: Non-circular ellipse not supported.", cs.LoadErrors[1]);
+            Assert.Equal(4, Segs(cs.First).OfType<CircleSeg2>().Single().Radius);
+        }
+
+        [Fact]
+        public void EntitiesConvertToSegments()
+        {
+            ContourSet cs = ContourSet.LoadFile(Dxf(
+                "0|LWPOLYLINE|8|L1|90|3|70|1|43|2|10|0|20|0|42|1|10|10|20|0|42|-1|10|10|20|10|"
+                + "0|POLYLINE|8|L2|66|1|70|1|0|VERTEX|8|L2|10|0|20|0|0|VERTEX|8|L2|10|5|20|0|0|VERTEX|8|L2|10|5|20|5|0|SEQEND|"
+                + "0|ARC|8|L3|10|0|20|0|40|2|50|90|51|180|0|CIRCLE|8|L4|10|3|20|0|40|1|210|0|220|0|230|-1|"
+                + "0|TEXT|8|L5|10|0|20|0|11|4|21|2|40|1|1|T|72|1|73|2|0|3DFACE|8|L6|10|0|20|0|11|1|21|0|12|1|22|1|13|1|23|1|"
+                + "0|HATCH|8|L7|70|1|71|1|91|1|92|1|93|2|72|1|10|0|20|0|11|1|21|0|72|1|10|1|20|0|11|0|21|0|75|0|76|1|98|0|"
+                + "0|MTEXT|8|L8|10|1|20|2|40|3|71|5|1|M|0|INSERT|8|L9|2|SQ|10|5|20|5|41|2|42|2|50|90|",
+                "0|BLOCK|8|0|2|SQ|10|0|20|0|0|LINE|8|0|10|0|20|0|11|1|21|0|0|ENDBLK|"), 0.001);
+            Assert.Empty(cs.LoadErrors);
+            Func<string, Contour> layer = n => cs.Contours.Find(c => c.Name == n);
+
+            Poly2 lw = layer("L1").First;
+            Assert.False(lw.Open);
+            Assert.True(lw.RenderAsPath);
+            Assert.Equal(2f, lw.LineWidth);
+            Arc2 ccw = (Arc2)(ArcSeg2)lw.First, cw = (Arc2)(ArcSeg2)lw.First.Next;
+            Assert.Equal(DIR.CCW, ccw.dir);
+            Assert.True((ccw.c - new Vector2(5, 0)).Length < 1e-9);
+            Assert.Equal(-5, ccw.MidPoint.y, 9);
+            Assert.Equal(DIR.CW, cw.dir);
+            Assert.Equal(new Vector2(0, 0), lw.Last.EndPoint);
+
+            Poly2 pl = layer("L2").First;
+            Assert.Equal(3, pl.Count);
+            Assert.False(pl.Open);
+
+            Arc2 arc = (Arc2)(ArcSeg2)layer("L3").First.First;
+            Assert.True((arc.StartPoint - new Vector2(0, 2)).Length < 1e-9);
+            Assert.Equal(-2, arc.EndPoint.x, 9);
+
+            Assert.Equal(new Vector2(-3, 0), ((CircleSeg2)layer("L4").First.First).Center);
+
+            TextSeg2 t = (TextSeg2)layer("L5").First.First;
+            Assert.Equal(new Vector2(4, 2), t.Position);
+            Assert.Equal(HorzAlignment.Center, t.HorzAlignment);
+            Assert.Equal(VertAlignment.Center, t.VertAlignment);
+            Assert.Equal(BrushStyle.BrushType.SolidBrush, t.BrushStyle.Type);
+
+            Assert.Equal(3, layer("L6").First.Count);
+            Assert.Equal(BrushStyle.BrushType.SolidBrush, layer("L7").First.HatchBrush.Type);
+            Assert.Equal(TextPlacement.MiddleCenter, ((MText)layer("L8").First.First).Placement);
+
+            Rect2 b = layer("L9").First.First.Bounds;
+            Assert.Equal(5, b.min.x, 5);
+            Assert.Equal(5, b.max.x, 5);
+            Assert.Equal(7, b.max.y, 5);
+            Assert.Equal("SQ", cs.Blocks.First.Name);
+        }
+
+        [Fact]
+        public void CoalesceJoinsEndsAndNestPolysPutsHolesFirst()
+        {
+            Contour c = new Contour();
+            c.Add(new LineSeg2(new Vector2(10, 0), new Vector2(10, 10)));
+            c.Add(new LineSeg2(new Vector2(0, 0), new Vector2(10, 0)));
+            c.Add(new LineSeg2(new Vector2(0, 10), new Vector2(10, 10)));
+            c.Add(new LineSeg2(new Vector2(0, 0), new Vector2(0, 10.0005)));
+            c.Add(new LineSeg2(new Vector2(20, 0), new Vector2(30, 0)));
+            c.Add(new CircleSeg2(new Vector2(5, 5), 2));
+            c.Add(new CircleSeg2(new Vector2(5, 5), 1));
+            c.Coalesce();
+            Assert.Equal(4, c.Count);
+            Poly2 square = c.First(p => p.Count == 4);
+            Assert.False(square.Open);
+            Assert.All(square, s => Assert.True(s.Next == null || (s.EndPoint - s.Next.StartPoint).Length < 0.001));
+            c.NestPolys();
+            Assert.Equal(30, c.First.Last.EndPoint.x);
+            Assert.Equal(1, ((CircleSeg2)c.First.Next.First).Radius);
+            Assert.Equal(2, ((CircleSeg2)c.First.Next.Next.First).Radius);
+            Assert.Same(square, c.Polys.Last);
+        }
+
+        [Fact]
+        public void LayerColourAndLinetypeSurviveDxf()
+        {
+            ContourSet cs = new ContourSet();
+            Contour c = cs.FindCreate("L");
+            c.Color = Color.Blue;
+            c.PenStyle.DashPattern = new float[] { 4, 2 };
+            c.Add(new LineSeg2(new Vector2(0, 0), new Vector2(1, 0)));
+            cs.FindCreate("Empty");
+            string f = Path.Combine(dir, "layers.dxf");
+            cs.SaveFile(f);
+            ContourSet back = ContourSet.LoadFile(f, 0.001);
+            Contour l = back.Single();
+            Assert.Equal(Color.Blue.ToArgb(), l.Color.ToArgb());
+            Assert.Equal(new float[] { 4, 2 }, l.PenStyle.DashPattern);
+        }
+
+        [Fact]
+        public void CircleLineAndCutSegmentOperations()
+        {
+            CircleSeg2 cw = new CircleSeg2(new Vector2(0, 0), 2);
+            Assert.Equal(3, ((CircleSeg2)cw.Offset(1)).Radius);
+            cw.Reverse();
+            Assert.Equal(DIR.CCW, cw.Direction);
+            Assert.Equal(1, ((CircleSeg2)cw.Offset(1)).Radius);
+            Assert.Null(cw.Offset(2));
+            List<Seg2> halves = cw.Bisect();
+            Assert.Equal(new Vector2(2, 0), halves[0].StartPoint);
+            Assert.Equal(halves[0].EndPoint, halves[1].StartPoint);
+            Assert.Equal(halves[1].EndPoint, halves[0].StartPoint);
+            List<Seg2> tess = cw.Tessellate(90);
+            Assert.Equal(4, tess.Count);
+            Assert.Equal(tess[3].EndPoint, tess[0].StartPoint);
+            Assert.True(tess[1].EndPoint.y > 0);
+
+            LineSeg2 line = new LineSeg2(new Vector2(0, 0), new Vector2(4, 0));
+            Assert.Equal(new Vector2(2, 0), line.Bisect()[0].EndPoint);
+            Assert.Equal(1, line.Offset(1).StartPoint.y);
+            Assert.Single(line.Intersect(new LineSeg2(new Vector2(1, -1), new Vector2(1, 1))));
+            Assert.Empty(line.Intersect(new PhantomSeg2(new Vector2(1, -1), new Vector2(1, 1))));
+            Assert.Equal(2, line.Intersect(new CircleSeg2(new Vector2(2, 0), 1)).Count);
+
+            CutSeg2 cut = new CutSeg2(new Vector2(1, -1), new Vector2(1, 1));
+            Assert.Empty(cut.Intersect(line));
+            Assert.IsType<CutSeg2>(cut.Clone());
+        }
+    }
+}
