@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using FMContour;
+using FMDxf;
+using FMGraphicView;
 using FMGeometry;
 using FMGraphics;
 using Xunit;
@@ -184,6 +187,181 @@ namespace Tests
             CutSeg2 cut = new CutSeg2(new Vector2(1, -1), new Vector2(1, 1));
             Assert.Empty(cut.Intersect(line));
             Assert.IsType<CutSeg2>(cut.Clone());
+        }
+
+        class View : GraphicViewControl
+        {
+            public View(ContourSet cs, params ToolBase[] tools)
+            {
+                Size = new Size(200, 200);
+                GraphicData = cs;
+                ToolSet set = new ToolSet();
+                foreach (ToolBase t in tools)
+                    set.Add(new ToolMap(t, MouseButtons.Left, MouseButtons.Left, Keys.None, Keys.None));
+                ToolSet = set;
+                FitToWindow();
+            }
+            Point At(Vector2 w) { Vector2 v = w.TransformPoint(Transform); return new Point((int)Math.Round(v.x), (int)Math.Round(v.y)); }
+            public void Click(Vector2 w)
+            {
+                Point p = At(w);
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+            }
+            public void Drag(Vector2 from, Vector2 to)
+            {
+                Point a = At(from), b = At(to);
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, a.X, a.Y, 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, b.X, b.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, b.X, b.Y, 0));
+            }
+            public void Key(Keys k) { OnKeyDown(new KeyEventArgs(k)); }
+        }
+
+        static T Find<T>(Control c) where T : class
+        {
+            return c as T ?? c.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(x => x != null);
+        }
+
+        static ContourSet Square()
+        {
+            ContourSet cs = new ContourSet();
+            Poly2 p = new Poly2();
+            Vector2[] v = { new Vector2(0, 0), new Vector2(10, 0), new Vector2(10, 10), new Vector2(0, 10) };
+            for (int i = 0; i < 4; i++)
+                p.AddLast(new LineSeg2(v[i], v[(i + 1) % 4]));
+            cs.FindCreate("S").AddLast(p);
+            return cs;
+        }
+
+        [Fact]
+        public void SelectionHitTestPointsAndDelete()
+        {
+            ContourSet cs = Square();
+            Poly2 p = cs.First.First;
+            ISelection one = cs.HitTest(new Vector2(5, 0.1), 0.5);
+            Assert.True(one.Contains(new ContourSelection(p.First)));
+            Assert.Null(cs.HitTest(new Vector2(5, 5), 0.5));
+            ISelection two = one.Add(cs.HitTest(new Vector2(10.1, 5), 0.5));
+            Assert.Null(two.Remove(two));
+            Assert.Same(p.First, ((ContourSelection)cs.HitTest(new Rect2(new Vector2(-1, -1), new Vector2(11, 5)))).Items.Single());
+            cs.SelectionFilter = ContourSet.SelectionFilters.Vertices;
+            cs.Selection = cs.HitTest(new Vector2(9.9, 10), 0.5);
+            Assert.Equal(new object[] { cs.First, p, p.First.Next, p.First.Next.EndVertex },
+                ((ContourSelection)cs.Selection).DescendPathEnumerator().ToArray());
+            cs.DeleteSelection();
+            Assert.Equal(3, p.Count);
+            Assert.Equal(new Vector2(0, 10), p.First.Next.EndPoint);
+            Assert.False(p.Open);
+        }
+
+        [Fact]
+        public void DrawPlotDrawsOutlinesWhereFillWas()
+        {
+            ContourSet cs = Square();
+            cs.First.First.HatchBrush.Type = BrushStyle.BrushType.SolidBrush;
+            Func<Color> centre = () =>
+            {
+                using (Bitmap bmp = new Bitmap(40, 40))
+                using (Graphics g = Graphics.FromImage(bmp))
+                {
+                    g.Clear(Color.White);
+                    cs.Draw(g, new System.Drawing.Drawing2D.Matrix(3, 0, 0, -3, 5, 35));
+                    return bmp.GetPixel(20, 20);
+                }
+            };
+            Assert.Equal(Color.Black.ToArgb(), centre().ToArgb());
+            cs.DrawPlot = true;
+            Assert.Equal(Color.White.ToArgb(), centre().ToArgb());
+        }
+
+        [Fact]
+        public void FormJoinsViewGridPreferencesMenusAndRecentFiles()
+        {
+            string f = Dxf("0|LINE|8|A|10|0|20|0|11|10|21|0|0|CIRCLE|8|B|10|20|20|0|40|2|");
+            List<string> opened = new List<string>();
+            using (ContourViewForm form = new ContourViewForm())
+            {
+                form.fileMRU.AddEntry(f);
+                form.Show();
+                Application.DoEvents();
+                form.fileMRU.AddEntry(Path.Combine(dir, "other.dxf"));
+                form.toolStrip1.Items.OfType<ToolStripDropDownButton>().First()
+                    .DropDownItems.OfType<ToolStripMenuItem>().First().DropDownItems[1].PerformClick();
+                GraphicViewControl cvc = Find<GraphicViewControl>(form);
+                ContourSet cs = (ContourSet)cvc.GraphicData;
+                Assert.Equal(2, cs.Contours.Count);
+
+                CircleSeg2 circle = (CircleSeg2)cs.Contours.Last.First.First;
+                cs.Selection = new ContourSelection(circle);
+                Assert.Same(circle, form.propertyGrid1.SelectedGridItem.Value);
+                form.Ascend();
+                Assert.Equal("Segments", form.propertyGrid1.SelectedGridItem.Label);
+                form.propertyGrid1.SelectedGridItem = form.propertyGrid1.SelectedGridItem.Parent;
+                Assert.True(cs.Selection.Contains(new ContourSelection(cs.Contours.Last.First)));
+
+                cs.Selection = new ContourSelection(circle);
+                form.propertyGrid1.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Find DXFItem").PerformClick();
+                Assert.IsType<DXFCircle>(form.propertyGrid1.SelectedGridItem.Value);
+                form.propertyGrid1.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Find graphic element").PerformClick();
+                Assert.True(cs.Selection.Contains(new ContourSelection(circle)));
+                GridItem row = form.propertyGrid1.SelectedGridItem;
+                form.propertyGrid1.SelectedGridItem = row.Parent;
+                form.propertyGrid1.SelectedGridItem = row;
+                // answer the parameter prompt with its default (0), then close the window that shows the result
+                Timer answer = new Timer { Interval = 100, Enabled = true };
+                answer.Tick += (o, e) =>
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(x => x != form && x.Visible).ToList())
+                    {
+                        opened.Add(open.GetType().Name);
+                        open.DialogResult = DialogResult.OK;
+                        open.Close();
+                    }
+                };
+                File.Delete(@"C:\ContourViewFormSettings.xml");
+                form.propertyGrid1.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Offset").PerformClick();
+                Assert.Equal(new[] { "PropertyBrowser", "ContourViewForm" }, opened);
+                Assert.Contains("<Settings>", File.ReadAllText(@"C:\ContourViewFormSettings.xml"));
+                form.propertyGrid1.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "OnDraw").PerformClick();
+                answer.Dispose();
+                Assert.StartsWith("Invoke Error: OnDraw", Find<StatusStrip>(form).Items[0].Text);
+
+                form.PointsMode = true;
+                Assert.Equal(ContourSet.SelectionFilters.Vertices, cs.SelectionFilter);
+                form.Preferences["DrawPlot"].Value = true;
+                Assert.True(cs.DrawPlot);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void EditingToolsInsertDeleteAndDrawPaths()
+        {
+            ContourSet cs = Square();
+            Poly2 p = cs.First.First;
+            View v = new View(cs, new ToolPointInsert());
+            v.Drag(new Vector2(5, 0), new Vector2(5, -2));
+            Assert.Equal(5, p.Count);
+            Assert.True((p.First.EndPoint - new Vector2(5, -2)).Length < 0.2);
+            Assert.Equal(p.First.EndPoint, p.First.Next.StartPoint);
+
+            new View(cs, new ToolPointDelete()).Click(p.First.EndPoint);
+            Assert.Equal(4, p.Count);
+            Assert.Equal(new Vector2(10, 0), p.First.EndPoint);
+
+            View d = new View(cs, new ToolPathCreate());
+            d.Click(new Vector2(0, 20));
+            d.Click(new Vector2(10, 20));
+            d.Click(new Vector2(10, 30));
+            Poly2 path = cs.Contours.Last.First;
+            d.Key(Keys.Escape);
+            Assert.Equal(2, path.Count);
+            Assert.True(path.Open);
+            d.Click(new Vector2(10, 30));
+            d.Click(new Vector2(0, 20));
+            Assert.Equal(3, path.Count);
+            Assert.False(path.Open);
         }
     }
 }

@@ -27,6 +27,7 @@ namespace FMContour {
 
         [NonSerialized]
         private ISelection selection;
+        private bool drawPlot;
 
         static ContourSet() {
             ExpandableTypeDescriptionProvider<LList<Contour>>.AddProvider();
@@ -54,8 +55,15 @@ namespace FMContour {
         public List<DXFItem> dxf { get; set; }
         [Browsable(false)]
         public List<string> LoadErrors { get; set; }
+        /// <summary>Draws the plotter's path instead of the outlines; a change repaints.</summary>
         [Browsable(false)]
-        public bool DrawPlot { get; set; }
+        public bool DrawPlot {
+            get { return drawPlot; }
+            set {
+                drawPlot = value;
+                OnContourChanged();
+            }
+        }
         [Browsable(false)]
         public SelectionFilters SelectionFilter { get; set; }
         [Browsable(false)]

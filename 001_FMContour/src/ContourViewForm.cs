@@ -61,6 +61,7 @@ namespace FMContour {
 
         public ContourViewForm() {
             InitializeComponent();
+            this.propertyGrid1.ContextMenu = null;  // Mono's own grid menu would hide the ContextMenuStrip set below
             this.fileMRU = new FileMRU(10, recentToolStripMenuItem);
             fileMRU.MruClick += new EventHandler(fileMRU_MruClick);
             EventProxy.ConnectProxies(this, this);
