@@ -18,13 +18,13 @@ namespace Tests
         static readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "fmc" + Guid.NewGuid().ToString("N"))).FullName;
 
         const string Tables = "0|SECTION|2|TABLES|0|TABLE|2|LTYPE|0|LTYPE|2|DASHED|73|2|40|0.75|49|0.5|49|-0.25|0|ENDTAB|"
-            + "0|TABLE|2|LAYER|0|LAYER|2|A|62|1|6|DASHED|0|LAYER|2|B|62|5|0|ENDTAB|0|ENDSEC|";
+            + "0|TABLE|2|LAYER|0|LAYER|2|A|62|1|6|DASHED|0|LAYER|2|B|62|5|0|ENDTAB|";
 
-        /// <summary>A DXF file of the tables above, the blocks and the entities, each given as code|value pairs.</summary>
-        static string Dxf(string entities, string blocks = "")
+        /// <summary>A DXF file of the tables above and more, the blocks and the entities, each given as code|value pairs.</summary>
+        static string Dxf(string entities, string blocks = "", string tables = "")
         {
             string f = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".dxf");
-            File.WriteAllText(f, (Tables + "0|SECTION|2|BLOCKS|" + blocks + "0|ENDSEC|0|SECTION|2|ENTITIES|" + entities + "0|ENDSEC|0|EOF").Replace("|", "\n") + "\n");
+            File.WriteAllText(f, (Tables + tables + "0|ENDSEC|0|SECTION|2|BLOCKS|" + blocks + "0|ENDSEC|0|SECTION|2|ENTITIES|" + entities + "0|ENDSEC|0|EOF").Replace("|", "\n") + "\n");
             return f;
         }
 
@@ -362,6 +362,78 @@ namespace Tests
             d.Click(new Vector2(0, 20));
             Assert.Equal(3, path.Count);
             Assert.False(path.Open);
+        }
+
+        /// <summary>A unifont, above 10: A = a 10 high, 6 wide open box (advance 8), O = a circle of radius 4 (advance 12).</summary>
+        static string Unifont()
+        {
+            MemoryStream m = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(m);
+            w.Write(System.Text.Encoding.ASCII.GetBytes("AutoCAD-86 unifont 1.0\r\n\x1A"));
+            w.Write(3);
+            w.Write((ushort)8);
+            w.Write(new byte[] { (byte)'T', 0, 10, 2, 0, 0, 0, 0 });
+            foreach (byte[] g in new[] { new byte[] { 65, 0, 1, 0xA4, 0x60, 0xAC, 2, 0x20, 0 }, new byte[] { 79, 0, 2, 8, 4, 0, 1, 0x0A, 4, 0x40, 2, 8, 8, 0, 0 } })
+            {
+                w.Write((ushort)g[0]);
+                w.Write((ushort)g.Length);
+                w.Write(g);
+            }
+            string name = Path.Combine(dir, "t.shx");
+            File.WriteAllBytes(name, m.ToArray());
+            return name;
+        }
+
+        [Fact]
+        public void ShxTextDrawsStrokesAndShxFileOpensAsGlyphs()
+        {
+            string shx = Unifont();
+            ContourSet cs = ContourSet.LoadFile(Dxf("0|TEXT|8|A|10|0|20|0|40|20|1|AO|0|TEXT|8|A|10|0|20|0|40|20|1|A|72|1|11|0|21|0|", "",
+                "0|TABLE|2|STYLE|0|STYLE|2|STANDARD|3|" + shx + "|0|ENDTAB|"), 0.001);
+            VTextSeg2[] t = Segs(cs.First).OfType<VTextSeg2>().ToArray();
+            Rect2 b = t[0].Bounds;
+            Assert.Equal(new[] { 0.0, 40, -8, 20 }, new[] { b.min.x, b.max.x, b.min.y, b.max.y }.Select(v => Math.Round(v, 3)));
+            Assert.Equal(-6, t[1].Bounds.min.x, 3);
+            using (Bitmap bmp = new Bitmap(100, 60))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                t[0].Draw(new DrawContext(g, new System.Drawing.Drawing2D.Matrix(2, 0, 0, -2, 5, 45)));
+                Assert.InRange(Enumerable.Range(0, 6000).Count(i => bmp.GetPixel(i % 100, i / 100).R < 128), 50, 2000);
+                Assert.True(bmp.GetPixel(20, 35).R > 128);
+            }
+            ContourSet glyphs = ContourSet.LoadFile(shx, 0.001);
+            Assert.Equal(new[] { "A", "O" }, glyphs.Select(c => c.Name));
+            Assert.Equal(3, glyphs.First.First.Count);
+            Assert.True(glyphs.First.Bounds.max.x < glyphs.Contours.Last.Bounds.min.x);
+        }
+
+        [Fact]
+        public void WmfOpensAsContoursAndReportsRecords()
+        {
+            MemoryStream m = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(m);
+            Action<short[]> words = a => { foreach (short x in a) w.Write(x); };
+            Action<int, short[]> rec = (fn, a) => { w.Write(3 + a.Length); w.Write((ushort)fn); words(a); };
+            w.Write(0x9AC6CDD7u);
+            w.Write(new byte[18]);
+            words(new short[] { 1, 9, 0x300, 0, 0, 0, 0, 0, 0 });
+            rec(0x02FA, new short[] { 0, 1, 0, 0xFF, 0 }); // CreatePenIndirect, red
+            rec(0x012D, new short[] { 0 }); // SelectObject
+            rec(0x0325, new short[] { 3, 0, 0, 10, 0, 10, 10 }); // Polyline
+            rec(0x0418, new short[] { 30, 30, 20, 20 }); // Ellipse
+            rec(0x0817, new short[8]); // Arc
+            rec(0, new short[0]);
+            string name = Path.Combine(dir, "t.wmf");
+            File.WriteAllBytes(name, m.ToArray());
+            ContourSet cs = ContourSet.LoadFile(name, 0.001);
+            Seg2[] segs = Segs(cs.First);
+            Assert.Equal(new Vector2(10, -10), segs.OfType<LineSeg2>().Last().EndPoint);
+            CircleSeg2 circle = segs.OfType<CircleSeg2>().Single();
+            Assert.Equal(5, circle.Radius, 6);
+            Assert.Equal(new Vector2(25, -25), circle.Center);
+            Assert.Equal(Color.Red.ToArgb(), cs.First.First.Color.ToArgb());
+            Assert.Matches("^5: .*Arc", cs.LoadErrors.Single());
         }
     }
 }

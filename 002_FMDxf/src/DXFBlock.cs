@@ -8,7 +8,6 @@ namespace FMDxf
 	[DXFType( "BLOCK", null, "ENDBLK" )]
 	public class DXFBlock : DXFItem
 	{
-		/// <summary>layer name</summary>
 		[DXFCode( 8, true, 0 )]
 		[DefaultValue( "0" )]
 		public string LayerName { get; set; }
@@ -17,11 +16,9 @@ namespace FMDxf
 		[DXFCode( 70, true, 0 )]
 		public int Flags { get; set; }
 
-		/// <summary>base point</summary>
 		[DXFCode( 10, true, 0 )]
 		public Vector3 BasePoint { get; set; }
 
-		/// <summary>the entities</summary>
 		[DXFCode( -1, false, 0 )]
 		public DXFItemList<DXFEntity> Entities { get; set; }
 	}

@@ -4,7 +4,6 @@ namespace FMDxf
 	[DXFType( "SECTION", "BLOCKS", "ENDSEC" )]
 	public class DXFBlocks : DXFSection
 	{
-		/// <summary>the blocks</summary>
 		[DXFCode( -1, false, 0 )]
 		public DXFItemList<DXFBlock> Blocks { get; set; }
 

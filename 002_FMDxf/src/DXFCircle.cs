@@ -10,7 +10,6 @@ namespace FMDxf
 		[DXFCode( 10, true, 0 )]
 		public Vector3 Center { get; set; }
 
-		/// <summary>radius</summary>
 		[DXFCode( 40, true, 0 )]
 		public double Radius { get; set; }
 	}

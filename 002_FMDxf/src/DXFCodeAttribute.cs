@@ -10,7 +10,6 @@ namespace FMDxf
 	[AttributeUsage( AttributeTargets.Property )]
 	public class DXFCodeAttribute : Attribute
 	{
-		/// <summary>DXFCodeAttribute Constructor</summary>
 		public DXFCodeAttribute( int code, bool required, int countCode )
 		{
 			Code = code;

@@ -4,7 +4,6 @@ namespace FMDxf
 	[DXFType( "SECTION", "ENTITIES", "ENDSEC" )]
 	public class DXFEntities : DXFSection
 	{
-		/// <summary>the entities</summary>
 		[DXFCode( -1, false, 0 )]
 		public DXFItemList<DXFEntity> Entities { get; set; }
 	}

@@ -7,7 +7,6 @@ namespace FMDxf
 	/// <summary>Base of the entities: the codes every entity has.</summary>
 	public abstract class DXFEntity : DXFItem
 	{
-		/// <summary>layer name</summary>
 		[DXFCode( 8, true, 0 )]
 		[DefaultValue( "0" )]
 		public string LayerName { get; set; }

@@ -4,7 +4,6 @@ namespace FMDxf
 	[DXFType( "SECTION", "*", "ENDSEC" )]
 	public class DXFGenericSection : DXFSection
 	{
-		/// <summary>the items</summary>
 		[DXFCode( -1, false, 0 )]
 		public DXFItemList<DXFItem> Items { get; set; }
 	}

@@ -4,7 +4,6 @@ namespace FMDxf
 	[DXFType( "TABLE", "*", "ENDTAB" )]
 	public class DXFGenericTable : DXFTable
 	{
-		/// <summary>the entries</summary>
 		[DXFCode( -1, false, 70 )]
 		public DXFItemList<DXFItem> Entries { get; set; }
 	}

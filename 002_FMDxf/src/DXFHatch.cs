@@ -6,7 +6,6 @@ namespace FMDxf
 	[DXFType( "HATCH", null, null )]
 	public class DXFHatch : DXFEntity
 	{
-		/// <summary>elevation point</summary>
 		[DXFCode( 10, true, 0 )]
 		public Vector3 ElevationPoint { get; set; }
 
@@ -22,7 +21,6 @@ namespace FMDxf
 		[DXFCode( 91, true, 0 )]
 		public int CntBoundaryLoops { get; set; }
 
-		/// <summary>boundary path type flag</summary>
 		[DXFCode( 92, true, 0 )]
 		public int BoundaryPathTypeFlag { get; set; }
 
@@ -34,11 +32,9 @@ namespace FMDxf
 		[DXFCode( 72, false, 93 )]
 		public DXFStartEndPoints[] StartEndPoints { get; set; }
 
-		/// <summary>hatch style</summary>
 		[DXFCode( 75, true, 0 )]
 		public int HatchStyle { get; set; }
 
-		/// <summary>hatch pattern type</summary>
 		[DXFCode( 76, true, 0 )]
 		public int HatchPatternType { get; set; }
 
@@ -46,7 +42,6 @@ namespace FMDxf
 		[DXFCode( 98, true, 0 )]
 		public int CntSeedPoints { get; set; }
 
-		/// <summary>seed points</summary>
 		[DXFCode( 10, true, 98 )]
 		public Vector2[] SeedPoints { get; set; }
 

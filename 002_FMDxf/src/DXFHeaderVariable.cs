@@ -3,7 +3,6 @@ namespace FMDxf
 	/// <summary>A header variable: written as 9/Name then Code/Value.</summary>
 	public class DXFHeaderVariable
 	{
-		/// <summary>DXFHeaderVariable Constructor</summary>
 		public DXFHeaderVariable( string name, int code, object value )
 		{
 			Name = name;
@@ -20,7 +19,6 @@ namespace FMDxf
 		/// <summary>value: string, double, int, bool, Vector2 or Vector3</summary>
 		public object Value { get; set; }
 
-		/// <summary>ToString() Override</summary>
 		public override string ToString()
 		{
 			return Name + " = " + Value;

@@ -9,21 +9,17 @@ namespace FMDxf
 	[DXFType( "INSERT", null, null )]
 	public class DXFInsert : DXFEntity
 	{
-		/// <summary>insertion point</summary>
 		[DXFCode( 10, true, 0 )]
 		public Vector3 InsertionPoint { get; set; }
 
-		/// <summary>X scale</summary>
 		[DXFCode( 41, false, 0 )]
 		[DefaultValue( 1.0 )]
 		public double Xscale { get; set; }
 
-		/// <summary>Y scale</summary>
 		[DXFCode( 42, false, 0 )]
 		[DefaultValue( 1.0 )]
 		public double Yscale { get; set; }
 
-		/// <summary>Z scale</summary>
 		[DXFCode( 43, false, 0 )]
 		[DefaultValue( 1.0 )]
 		public double Zscale { get; set; }
@@ -37,7 +33,6 @@ namespace FMDxf
 		[DefaultValue( 1 )]
 		public int ColCount { get; set; }
 
-		/// <summary>row count</summary>
 		[DXFCode( 71, false, 0 )]
 		[DefaultValue( 1 )]
 		public int RowCount { get; set; }

@@ -9,11 +9,9 @@ namespace FMDxf
 		[DXFCode( 10, true, 0 )]
 		public Vector2 Vertex { get; set; }
 
-		/// <summary>start width</summary>
 		[DXFCode( 40, false, 0 )]
 		public double StartWidth { get; set; }
 
-		/// <summary>end width</summary>
 		[DXFCode( 41, false, 0 )]
 		public double EndWidth { get; set; }
 

@@ -12,11 +12,9 @@ namespace FMDxf
 		[DXFCode( 70, false, 0 )]
 		public int Flags { get; set; }
 
-		/// <summary>constant width</summary>
 		[DXFCode( 43, false, 0 )]
 		public double ConstantWidth { get; set; }
 
-		/// <summary>elevation</summary>
 		[DXFCode( 38, false, 0 )]
 		public double Elevation { get; set; }
 

@@ -6,7 +6,6 @@ namespace FMDxf
 	[DXFType( "TABLE:LAYER", null, null )]
 	public class DXFLayer : DXFItem
 	{
-		/// <summary>DXFLayer Constructor</summary>
 		public DXFLayer()
 		{
 			TypeName = "LAYER";
@@ -21,7 +20,6 @@ namespace FMDxf
 		[DefaultValue( 7 )]
 		public int ColorNumber { get; set; }
 
-		/// <summary>linetype name</summary>
 		[DXFCode( 6, true, 0 )]
 		[DefaultValue( "CONTINUOUS" )]
 		public string LinetypeName { get; set; }

@@ -4,7 +4,6 @@ namespace FMDxf
 	[DXFType( "TABLE", "LAYER", "ENDTAB" )]
 	public class DXFLayerTable : DXFTable
 	{
-		/// <summary>the layers</summary>
 		[DXFCode( -1, false, 70 )]
 		public DXFItemList<DXFLayer> Layers { get; set; }
 

@@ -6,11 +6,9 @@ namespace FMDxf
 	[DXFType( "LINE", null, null )]
 	public class DXFLine : DXFEntity
 	{
-		/// <summary>start point</summary>
 		[DXFCode( 10, true, 0 )]
 		public Vector3 StartPoint { get; set; }
 
-		/// <summary>end point</summary>
 		[DXFCode( 11, true, 0 )]
 		public Vector3 EndPoint { get; set; }
 	}

@@ -6,17 +6,14 @@ namespace FMDxf
 	[DXFType( "TABLE:LTYPE", null, null )]
 	public class DXFLinetype : DXFItem
 	{
-		/// <summary>DXFLinetype Constructor</summary>
 		public DXFLinetype()
 		{
 			TypeName = "LTYPE";
 		}
 
-		/// <summary>flags</summary>
 		[DXFCode( 70, true, 0 )]
 		public int Flags { get; set; }
 
-		/// <summary>description</summary>
 		[DXFCode( 3, true, 0 )]
 		[DefaultValue( "" )]
 		public string Description { get; set; }
@@ -30,7 +27,6 @@ namespace FMDxf
 		[DXFCode( 73, true, 0 )]
 		public int ElementCount { get; set; }
 
-		/// <summary>total pattern length</summary>
 		[DXFCode( 40, true, 0 )]
 		public double TotalPatternLength { get; set; }
 

@@ -3,7 +3,6 @@ namespace FMDxf
 	/// <summary>A dash (positive length) or gap (negative length) of a linetype.</summary>
 	public class DXFLinetypeElement
 	{
-		/// <summary>length</summary>
 		[DXFCode( 49, true, 0 )]
 		public double Length { get; set; }
 
@@ -11,11 +10,9 @@ namespace FMDxf
 		[DXFCode( 74, false, 0 )]
 		public int ComplexLinetype { get; set; }
 
-		/// <summary>X offset</summary>
 		[DXFCode( 44, false, 0 )]
 		public double Xoffset { get; set; }
 
-		/// <summary>Y offset</summary>
 		[DXFCode( 45, false, 0 )]
 		public double Yoffset { get; set; }
 	}

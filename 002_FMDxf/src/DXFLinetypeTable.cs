@@ -4,7 +4,6 @@ namespace FMDxf
 	[DXFType( "TABLE", "LTYPE", "ENDTAB" )]
 	public class DXFLinetypeTable : DXFTable
 	{
-		/// <summary>the linetypes</summary>
 		[DXFCode( -1, false, 70 )]
 		public DXFItemList<DXFLinetype> Linetypes { get; set; }
 

@@ -9,7 +9,6 @@ namespace FMDxf
 	[DXFType( "MTEXT", null, null )]
 	public class DXFMText : DXFEntity
 	{
-		/// <summary>insertion point</summary>
 		[DXFCode( 10, true, 0 )]
 		public Vector3 InsertionPoint { get; set; }
 
@@ -36,7 +35,6 @@ namespace FMDxf
 		[Browsable( false )]
 		public string TextString { get; set; }
 
-		/// <summary>X axis direction</summary>
 		[DXFCode( 11, false, 0 )]
 		public Vector3 XaxisDirection { get; set; }
 
@@ -49,7 +47,6 @@ namespace FMDxf
 		[DefaultValue( 1 )]
 		public int LineSpacingStyle { get; set; }
 
-		/// <summary>line spacing factor</summary>
 		[DXFCode( 44, false, 0 )]
 		[DefaultValue( 1.0 )]
 		public double LineSpacingFactor { get; set; }

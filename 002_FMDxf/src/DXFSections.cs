@@ -4,7 +4,6 @@ namespace FMDxf
 	[DXFType( "ROOT", null, "EOF" )]
 	public class DXFSections : DXFItem
 	{
-		/// <summary>the sections</summary>
 		[DXFCode( -1, false, 0 )]
 		public DXFItemList<DXFSection> Sections { get; set; }
 

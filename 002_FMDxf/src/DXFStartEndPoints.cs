@@ -9,11 +9,9 @@ namespace FMDxf
 		[DXFCode( 72, true, 0 )]
 		public int EdgeType { get; set; }
 
-		/// <summary>start point</summary>
 		[DXFCode( 10, true, 0 )]
 		public Vector2 StartPoint { get; set; }
 
-		/// <summary>end point</summary>
 		[DXFCode( 11, true, 0 )]
 		public Vector2 EndPoint { get; set; }
 	}

@@ -4,7 +4,6 @@ namespace FMDxf
 	[DXFType( "SECTION", "TABLES", "ENDSEC" )]
 	public class DXFTables : DXFSection
 	{
-		/// <summary>the tables</summary>
 		[DXFCode( -1, false, 0 )]
 		public DXFItemList<DXFTable> Tables { get; set; }
 

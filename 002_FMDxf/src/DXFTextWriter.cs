@@ -10,7 +10,6 @@ namespace FMDxf
 	{
 		private TextWriter writer;
 
-		/// <summary>DXFTextWriter Constructor</summary>
 		public DXFTextWriter( string fileName )
 		{
 			// the reader's encoding, without a byte order mark (Mono's default UTF-8 has one)

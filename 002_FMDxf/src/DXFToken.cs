@@ -8,7 +8,6 @@ namespace FMDxf
 	/// <summary>A group code and its value, typed by the code: string, double, int or bool.</summary>
 	public class DXFToken : LListNode<DXFToken>
 	{
-		/// <summary>DXFToken Constructor</summary>
 		public DXFToken( int code, object value )
 		{
 			Code = code;
@@ -18,7 +17,6 @@ namespace FMDxf
 		/// <summary>group code</summary>
 		public int Code { get; set; }
 
-		/// <summary>value</summary>
 		public dynamic Value { get; set; }
 
 		/// <summary>line of the group code in the file read, 0 for a token made in code</summary>
@@ -68,7 +66,6 @@ namespace FMDxf
 			return code >= first && code <= last;
 		}
 
-		/// <summary>ToString() Override</summary>
 		public override string ToString()
 		{
 			return Code + ": " + Value;

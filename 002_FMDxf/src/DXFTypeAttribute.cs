@@ -10,7 +10,6 @@ namespace FMDxf
 	[AttributeUsage( AttributeTargets.Class, Inherited = false )]
 	public class DXFTypeAttribute : Attribute
 	{
-		/// <summary>DXFTypeAttribute Constructor</summary>
 		public DXFTypeAttribute( string typeName, string itemName, string terminator )
 		{
 			TypeName = typeName;

@@ -10,11 +10,9 @@ namespace FMDxf
 		[DXFCode( 10, true, 0 )]
 		public Vector3 Vertex { get; set; }
 
-		/// <summary>start width</summary>
 		[DXFCode( 40, false, 0 )]
 		public double StartWidth { get; set; }
 
-		/// <summary>end width</summary>
 		[DXFCode( 41, false, 0 )]
 		public double EndWidth { get; set; }
 

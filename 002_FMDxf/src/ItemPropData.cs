@@ -14,7 +14,6 @@ namespace FMDxf
 		/// <summary>default value, null when none</summary>
 		public object defValue;
 
-		/// <summary>ItemPropData Constructor</summary>
 		public ItemPropData( DXFCodeAttribute codeAttr, PropertyInfo pi, object defValue )
 		{
 			this.codeAttr = codeAttr;

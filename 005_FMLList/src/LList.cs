@@ -40,7 +40,6 @@ namespace FMLList
             Count++;
         }
 
-        public void AddAfter(T node, T item) { AddBefore(node == null ? First : node.next, item); }
         public void AddFirst(T item) { AddBefore(First, item); }
         public void AddLast(T item) { AddBefore(null, item); }
 

@@ -78,17 +78,6 @@ namespace FMGeometry
 
         public Line2 Fix(int places) => new Line2(Geo.Round(s, places), Geo.Round(e, places));
 
-        /// <summary>Meeting point of the two infinite lines; none when parallel.</summary>
-        public VectorList IntersectLine(Line2 o)
-        {
-            VectorList res = new VectorList();
-            Vector2 d1 = e - s, d2 = o.e - o.s;
-            double den = d1.Cross(d2);
-            if (Math.Abs(den) > Geo.Eps * d1.Length * d2.Length)
-                res.Add(s + d1 * ((o.s - s).Cross(d2) / den));
-            return res;
-        }
-
         /// <summary>Crossing point of the two segments; parallel (also overlapping) segments give none.</summary>
         public VectorList IntersectSegment(Line2 o)
         {

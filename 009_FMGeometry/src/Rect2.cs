@@ -45,9 +45,6 @@ namespace FMGeometry
 
         public bool Contains(Rect2 o) => !o.IsEmpty && Contains(o.min) && Contains(o.max);
 
-        public bool Intersects(Rect2 o) =>
-            !IsEmpty && !o.IsEmpty && o.min.x <= max.x && o.max.x >= min.x && o.min.y <= max.y && o.max.y >= min.y;
-
         /// <summary>Bounds of the four transformed corners.</summary>
         public Rect2 Transform(Matrix m)
         {

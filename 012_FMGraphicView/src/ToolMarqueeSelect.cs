@@ -9,7 +9,7 @@ namespace FMGraphicView
     /// </summary>
     public class ToolMarqueeSelect : ToolSelect
     {
-        private Vector2 start;
+        protected Vector2 start;
 
         /// <summary>Creates the tool with the cross cursor.</summary>
         public ToolMarqueeSelect()

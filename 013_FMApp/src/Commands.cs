@@ -43,18 +43,16 @@ namespace FMApp
             private readonly MemberInfo member;
             private readonly ClassMenuAttribute attribute;
             private readonly Action<MethodAccessor> callback;
-            private readonly Dictionary<string, object[]> parameters;
             private readonly ToolStripItem item;
 
             internal MemberMenuItem(object target, MemberInfo member, ClassMenuAttribute attribute, ToolStripItem item,
-                Action<MethodAccessor> callback, Dictionary<string, object[]> parameters)
+                Action<MethodAccessor> callback)
             {
                 this.target = target;
                 this.member = member;
                 this.attribute = attribute;
                 this.item = item;
                 this.callback = callback;
-                this.parameters = parameters;
                 item.Tag = this;
                 item.Click += Click;
             }
@@ -142,18 +140,11 @@ namespace FMApp
 
             private object[] AskParameters(MethodInfo m, ParameterInfo[] ps)
             {
-                string key = m.DeclaringType.FullName + "." + m;
-                object[] last = null;
-                if (parameters != null)
-                {
-                    parameters.TryGetValue(key, out last);
-                }
                 Dynamo dyn = new Dynamo();
                 for (int i = 0; i < ps.Length; i++)
                 {
                     Type t = ps[i].ParameterType;
-                    object v = last != null && last.Length == ps.Length ? last[i]
-                        : ps[i].HasDefaultValue ? ps[i].DefaultValue : t.IsValueType ? Activator.CreateInstance(t) : null;
+                    object v = ps[i].HasDefaultValue ? ps[i].DefaultValue : t.IsValueType ? Activator.CreateInstance(t) : null;
                     dyn.Add(new DynInfoProperty(dyn, v, ps[i]));
                 }
                 using (PropertyBrowser pb = new PropertyBrowser(dyn, null))
@@ -166,19 +157,14 @@ namespace FMApp
                         return null;
                     }
                 }
-                object[] args = ps.Select(pi => dyn[pi.Name].Value).ToArray();
-                if (parameters != null)
-                {
-                    parameters[key] = args;
-                }
-                return args;
+                return ps.Select(pi => dyn[pi.Name].Value).ToArray();
             }
         }
 
         /// <summary>
         /// Adds an item per member of target: with menu null its public methods, else the methods and bool
         /// properties whose [ClassMenu] names menu. A method with parameters asks for them first (defaults:
-        /// the last ones kept in parameterDictionary when given); callback (may be null) gets each call. A
+        /// their declared defaults; parameterDictionary is not used); callback (may be null) gets each call. A
         /// bool property becomes a checkable item that toggles it, handed to a target property
         /// &lt;Property&gt;MenuItem when there is one. separator: a separator goes between the existing
         /// items and the new ones; inherited: members of base classes too (never of framework types).
@@ -218,7 +204,7 @@ namespace FMApp
                     AddShortcut(strip, item, a.Shortcut);
                 }
                 strip.Items.Add(item);
-                new MemberMenuItem(target, x.m, a, item, callback, parameterDictionary);
+                new MemberMenuItem(target, x.m, a, item, callback);
                 PropertyInfo holder = target.GetType().GetProperty(x.m.Name + "MenuItem");
                 if (x.m is PropertyInfo && holder != null && holder.CanWrite && holder.PropertyType.IsInstanceOfType(item))
                 {
