@@ -202,7 +202,7 @@ namespace Tests
                 FitToWindow();
             }
             Point At(Vector2 w) { Vector2 v = w.TransformPoint(Transform); return new Point((int)Math.Round(v.x), (int)Math.Round(v.y)); }
-            public void Click(Vector2 w)
+            public void ClickAt(Vector2 w)
             {
                 Point p = At(w);
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
@@ -346,20 +346,20 @@ namespace Tests
             Assert.True((p.First.EndPoint - new Vector2(5, -2)).Length < 0.2);
             Assert.Equal(p.First.EndPoint, p.First.Next.StartPoint);
 
-            new View(cs, new ToolPointDelete()).Click(p.First.EndPoint);
+            new View(cs, new ToolPointDelete()).ClickAt(p.First.EndPoint);
             Assert.Equal(4, p.Count);
             Assert.Equal(new Vector2(10, 0), p.First.EndPoint);
 
             View d = new View(cs, new ToolPathCreate());
-            d.Click(new Vector2(0, 20));
-            d.Click(new Vector2(10, 20));
-            d.Click(new Vector2(10, 30));
+            d.ClickAt(new Vector2(0, 20));
+            d.ClickAt(new Vector2(10, 20));
+            d.ClickAt(new Vector2(10, 30));
             Poly2 path = cs.Contours.Last.First;
             d.Key(Keys.Escape);
             Assert.Equal(2, path.Count);
             Assert.True(path.Open);
-            d.Click(new Vector2(10, 30));
-            d.Click(new Vector2(0, 20));
+            d.ClickAt(new Vector2(10, 30));
+            d.ClickAt(new Vector2(0, 20));
             Assert.Equal(3, path.Count);
             Assert.False(path.Open);
         }
