@@ -57,11 +57,11 @@ namespace FMXml
             }
             else
             {
-                foreach (PropertyInfo p in Properties(t))
+                List<PropertyInfo> props = Properties(t);
+                foreach (PropertyInfo p in props)
                     Save(e, p.GetValue(o, null), p.Name, p.PropertyType);
-                if (t.IsValueType)
-                    foreach (FieldInfo f in Fields(t))
-                        Save(e, f.GetValue(o), f.Name, f.FieldType);
+                foreach (FieldInfo f in Fields(t, props))
+                    Save(e, f.GetValue(o), f.Name, f.FieldType);
             }
             return e;
         }
@@ -78,9 +78,11 @@ namespace FMXml
             if (IsList(t))
                 return LoadList(e, existing, t);
             object o = existing != null && existing.GetType() == t ? existing : Activator.CreateInstance(t, true);
+            List<PropertyInfo> props = Properties(t);
+            FieldInfo[] fields = Fields(t, props);
             foreach (XmlElement child in e.ChildNodes.OfType<XmlElement>())
             {
-                PropertyInfo p = Properties(t).FirstOrDefault(pi => pi.Name == child.Name);
+                PropertyInfo p = props.Find(pi => pi.Name == child.Name);
                 if (p != null)
                 {
                     object old = p.GetValue(o, null);
@@ -93,7 +95,7 @@ namespace FMXml
                         Load(child, old, p.PropertyType);
                     continue;
                 }
-                FieldInfo f = t.IsValueType ? Fields(t).FirstOrDefault(fi => fi.Name == child.Name) : null;
+                FieldInfo f = fields.FirstOrDefault(fi => fi.Name == child.Name);
                 if (f != null)
                     f.SetValue(o, Load(child, f.GetValue(o), f.FieldType));
             }
@@ -145,12 +147,12 @@ namespace FMXml
         /// <summary>
         /// The [SerializableProperty] properties; a class that marks none gives its public read-write ones.
         /// </summary>
-        private static IEnumerable<PropertyInfo> Properties(Type t)
+        private static List<PropertyInfo> Properties(Type t)
         {
             List<PropertyInfo> marked = Marked(t).ToList();
             if (marked.Count > 0 || t.IsValueType)
                 return marked;
-            return t.GetProperties().Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0);
+            return t.GetProperties().Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0).ToList();
         }
 
         private static IEnumerable<PropertyInfo> Marked(Type t)
@@ -159,10 +161,10 @@ namespace FMXml
                 && Attribute.IsDefined(p, typeof(SerializablePropertyAttribute), true));
         }
 
-        /// <summary>A struct that marks no property is its public fields.</summary>
-        private static IEnumerable<FieldInfo> Fields(Type t)
+        /// <summary>A struct that marks no property (props, from Properties) is its public fields.</summary>
+        private static FieldInfo[] Fields(Type t, List<PropertyInfo> props)
         {
-            return Properties(t).Any() ? Enumerable.Empty<FieldInfo>() : t.GetFields(BindingFlags.Public | BindingFlags.Instance);
+            return t.IsValueType && props.Count == 0 ? t.GetFields(BindingFlags.Public | BindingFlags.Instance) : new FieldInfo[0];
         }
     }
 }
