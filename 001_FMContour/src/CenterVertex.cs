@@ -14,7 +14,7 @@ namespace FMContour {
         }
 
         public override void Delete() {
-            RemoveSeg(Seg);
+            Seg.Poly.Delete(Seg);
         }
     }
 }

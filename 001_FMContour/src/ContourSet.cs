@@ -133,11 +133,7 @@ namespace FMContour {
                     ((Vertex)o).Delete();
                 }
                 else if (o is Seg2 && ((Seg2)o).Poly != null) {
-                    Poly2 p = ((Seg2)o).Poly;
-                    p.Remove((Seg2)o);
-                    if (p.Count == 0 && p.Contour != null) {
-                        p.Contour.Polys.Remove(p);
-                    }
+                    ((Seg2)o).Poly.Delete((Seg2)o);
                 }
                 else if (o is Poly2 && ((Poly2)o).Contour != null) {
                     ((Poly2)o).Contour.Polys.Remove((Poly2)o);

@@ -22,11 +22,11 @@ namespace FMContour {
         public override void Delete() {
             Seg2 next = Neighbour(true);
             if (next == null) {
-                RemoveSeg(Seg);
+                Seg.Poly.Delete(Seg);
                 return;
             }
             Seg.EndPoint = next.EndPoint;
-            RemoveSeg(next);
+            next.Poly.Delete(next);
         }
     }
 }

@@ -104,6 +104,14 @@ namespace FMContour {
             }
         }
 
+        /// <summary>Removes the segment; a poly left empty leaves its contour.</summary>
+        internal void Delete(Seg2 seg) {
+            Remove(seg);
+            if (Count == 0 && Contour != null) {
+                Contour.Polys.Remove(this);
+            }
+        }
+
         /// <summary>
         /// Puts the halves of seg in its place; they keep its colour and styles.
         /// </summary>

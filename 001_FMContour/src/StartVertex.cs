@@ -24,7 +24,7 @@ namespace FMContour {
             if (prev != null) {
                 prev.EndPoint = Seg.EndPoint;
             }
-            RemoveSeg(Seg);
+            Seg.Poly.Delete(Seg);
         }
     }
 }

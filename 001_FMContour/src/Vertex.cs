@@ -38,14 +38,6 @@ namespace FMContour {
             return s != null && s.HasEndVertices ? s : null;
         }
 
-        protected void RemoveSeg(Seg2 s) {
-            Poly2 poly = s.Poly;
-            poly.Remove(s);
-            if (poly.Count == 0 && poly.Contour != null) {
-                poly.Contour.Polys.Remove(poly);
-            }
-        }
-
         public override bool Equals(object o) {
             return o != null && o.GetType() == GetType() && ((Vertex)o).Seg == Seg;
         }
