@@ -12,7 +12,7 @@ namespace FMContour {
             Items = new List<object> { o };
         }
 
-        private ContourSelection(IEnumerable<object> items) {
+        internal ContourSelection(IEnumerable<object> items) {
             Items = items.ToList();
         }
 

@@ -225,14 +225,10 @@ namespace FMContour {
 
         /// <summary>The segments, or vertices, that lie inside rect.</summary>
         public ISelection HitTest(Rect2 rect) {
-            IEnumerable<object> hits = SelectionFilter == SelectionFilters.Vertices
+            List<object> hits = (SelectionFilter == SelectionFilters.Vertices
                 ? VisibleSegs(true).SelectMany(Vertices).Where(v => rect.Contains(v.Point)).Cast<object>()
-                : VisibleSegs(true).Where(s => rect.Contains(s.Bounds));
-            ISelection sel = null;
-            foreach (object o in hits) {
-                sel = sel == null ? new ContourSelection(o) : sel.Add(new ContourSelection(o));
-            }
-            return sel;
+                : VisibleSegs(true).Where(s => rect.Contains(s.Bounds))).ToList();
+            return hits.Count == 0 ? null : new ContourSelection(hits);
         }
 
         public void Draw(Graphics g, Matrix transform) {

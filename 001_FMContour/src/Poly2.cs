@@ -219,7 +219,8 @@ namespace FMContour {
             }
             DrawContext d = dc.With(Color, PenStyle, LineWidth, dc.IsSelected(this));
             bool filled = HatchBrush.Type == BrushStyle.BrushType.SolidBrush;
-            if (filled || RenderAsPath) {
+            bool outlined = filled || RenderAsPath;
+            if (outlined) {
                 using (GraphicsPath gp = GetPath()) {
                     gp.Transform(d.Transform);
                     if (filled) {
@@ -229,14 +230,13 @@ namespace FMContour {
                         d.Graphics.DrawPath(d.GetPen(), gp);
                     }
                 }
-                if (!d.DrawVertexes && !RenderAsPath) {
-                    return;
-                }
+            }
+            // the segments themselves draw only where no path stands for them, or to show their vertices
+            if (outlined && !d.DrawVertexes) {
+                return;
             }
             foreach (Seg2 s in Segments) {
-                if (!RenderAsPath || d.DrawVertexes) {
-                    s.Draw(d);
-                }
+                s.Draw(d);
             }
         }
 
