@@ -241,11 +241,11 @@ namespace FMContour
       return p.NearestPointOnArc(arc);
     }
 
-    /// <summary>Phantom, text and block segments never intersect; unknown types throw.</summary>
+    /// <summary>Phantom and point (text, block) segments never intersect; unknown types throw.</summary>
     public override VectorList
     Intersect(Seg2 seg)
     {
-      if (seg is PhantomSeg2 || seg is TextSeg2 || seg is Block)
+      if (seg is PhantomSeg2 || seg is PointSeg2)
 	return new VectorList();
 
       if (seg is ArcSeg2)

@@ -17,7 +17,7 @@ namespace FMContour
   [Serializable()]
   [TypeConverter(typeof(ExpandableObjectConverter))]
   public class
-  Block : Seg2
+  Block : PointSeg2
   {
     private Contour block;
     private Matrix transform;
@@ -78,50 +78,6 @@ namespace FMContour
       set { Translate(value - StartPoint); }
     }
 
-    public override Vector2
-    EndPoint
-    {
-      get { return StartPoint; }
-      set { StartPoint = value; }
-    }
-
-    public override Vector2
-    Center
-    {
-      get { return StartPoint; }
-      set { StartPoint = value; }
-    }
-
-    public override bool
-    HasEndVertices
-    {
-      get { return false; }
-    }
-
-    public override bool
-    HasCenterVertex
-    {
-      get { return true; }
-    }
-
-    public override bool
-    IsAtomic
-    {
-      get { return true; }
-    }
-
-    public override Vector2
-    StartDirection
-    {
-      get { return new Vector2(); }
-    }
-
-    public override Vector2
-    EndDirection
-    {
-      get { return new Vector2(); }
-    }
-
     public override Rect2
     Bounds
     {
@@ -131,16 +87,6 @@ namespace FMContour
 	  return new Rect2(StartPoint, StartPoint);
 	return block.Bounds.Transform(transform);
       }
-    }
-
-    public override void
-    Reverse()
-    {}
-
-    public override Seg2
-    Offset(double offset)
-    {
-      return null;
     }
 
     public override void
@@ -160,10 +106,6 @@ namespace FMContour
     {
       transform.Scale((float)d.x, (float)d.y, MatrixOrder.Append);
     }
-
-    public override void
-    Grow(double d)
-    {}
 
     public override void
     Transform(Matrix mat)
@@ -201,24 +143,6 @@ namespace FMContour
       Seg2 nearest = Placed().OrderBy(s => s.DistanceToPoint(p)).FirstOrDefault();
 
       return nearest == null ? StartPoint : nearest.NearestPointToPoint(p);
-    }
-
-    public override VectorList
-    Intersect(Seg2 seg)
-    {
-      return new VectorList();
-    }
-
-    public override List<Seg2>
-    Tessellate(double rSectionAngle)
-    {
-      return null;
-    }
-
-    public override List<Seg2>
-    Bisect()
-    {
-      return null;
     }
 
     /// <summary>Rounds the insertion point.</summary>

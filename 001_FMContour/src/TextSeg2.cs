@@ -19,7 +19,7 @@ namespace FMContour
   [Serializable()]
   [TypeConverter(typeof(ExpandableObjectConverter))]
   public class
-  TextSeg2 : Seg2
+  TextSeg2 : PointSeg2
   {
     private const float EmSize = 100;
 
@@ -145,50 +145,6 @@ namespace FMContour
       set { pos = value; }
     }
 
-    public override Vector2
-    EndPoint
-    {
-      get { return pos; }
-      set { pos = value; }
-    }
-
-    public override Vector2
-    Center
-    {
-      get { return pos; }
-      set { pos = value; }
-    }
-
-    public override bool
-    HasEndVertices
-    {
-      get { return false; }
-    }
-
-    public override bool
-    HasCenterVertex
-    {
-      get { return true; }
-    }
-
-    public override bool
-    IsAtomic
-    {
-      get { return true; }
-    }
-
-    public override Vector2
-    StartDirection
-    {
-      get { return new Vector2(); }
-    }
-
-    public override Vector2
-    EndDirection
-    {
-      get { return new Vector2(); }
-    }
-
     public override Rect2
     Bounds
     {
@@ -202,16 +158,6 @@ namespace FMContour
 	  return new Rect2(new Vector2(r.Left, r.Top), new Vector2(r.Right, r.Bottom));
 	}
       }
-    }
-
-    public override void
-    Reverse()
-    {}
-
-    public override Seg2
-    Offset(double offset)
-    {
-      return null;
     }
 
     public override void
@@ -231,10 +177,6 @@ namespace FMContour
     {
       Map(new Vector2(pos.x * d.x, pos.y * d.y), v => new Vector2(v.x * d.x, v.y * d.y));
     }
-
-    public override void
-    Grow(double d)
-    {}
 
     public override void
     Transform(Matrix mat)
@@ -281,24 +223,6 @@ namespace FMContour
       Rect2 r = Bounds;
 
       return new Vector2(Math.Max(r.min.x, Math.Min(r.max.x, p.x)), Math.Max(r.min.y, Math.Min(r.max.y, p.y)));
-    }
-
-    public override VectorList
-    Intersect(Seg2 seg)
-    {
-      return new VectorList();
-    }
-
-    public override List<Seg2>
-    Tessellate(double rSectionAngle)
-    {
-      return null;
-    }
-
-    public override List<Seg2>
-    Bisect()
-    {
-      return null;
     }
 
     public override void
