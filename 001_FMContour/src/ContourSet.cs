@@ -236,43 +236,13 @@ namespace FMContour {
             DrawContext dc = new DrawContext(g, transform);
             dc.DrawVertexes = SelectionFilter == SelectionFilters.Vertices;
             dc.IsSelected = o => sel != null && sel.Contains(o);
-            if (DrawPlot) {
-                DrawPlotCursors(dc);
-            }
-            else {
-                foreach (Contour c in Contours) {
-                    c.Draw(dc);
-                }
+            dc.DrawPlot = DrawPlot;
+            foreach (Contour c in Contours) {
+                c.Draw(dc);
             }
             if (sel != null) {
                 foreach (Vertex v in sel.Items.OfType<Vertex>()) {
                     v.Point.Draw(g, new Pen(dc.HighlightColor, 2), null, transform);
-                }
-            }
-        }
-
-        /// <summary>
-        /// Draws each segment as the plotter moves: pen-down moves in the element's colour, pen-up
-        /// moves as thin grey lines.
-        /// </summary>
-        private void DrawPlotCursors(DrawContext dc) {
-            PlotDevice dev = new PlotDevice(2 / Math.Max(dc.Scale, 1e-9f));
-            Pen up = new Pen(Color.LightGray) { DashStyle = DashStyle.Dot };
-            foreach (Contour c in Contours.Where(c => c.Visible)) {
-                DrawContext dcc = dc.With(c.Color, c.PenStyle, 0, dc.IsSelected(c));
-                foreach (Poly2 p in c.Where(p => p.Visible)) {
-                    DrawContext dcp = dcc.With(p.Color, p.PenStyle, 0, dc.IsSelected(p));
-                    foreach (Seg2 s in p.Where(s => s.Visible)) {
-                        Pen pen = dcp.With(s.Color, s.PenStyle, 0, dc.IsSelected(s)).GetPen();
-                        Vector2? last = null;
-                        foreach (PlotCursor pc in s.Plot(dev)) {
-                            Vector2 pt = pc.Position.TransformPoint(dc.Transform);
-                            if (last != null) {
-                                dc.Graphics.DrawLine(pc.PenDown ? pen : up, (float)last.Value.x, (float)last.Value.y, (float)pt.x, (float)pt.y);
-                            }
-                            last = pt;
-                        }
-                    }
                 }
             }
         }

@@ -27,6 +27,8 @@ namespace FMContour
     /// <summary>Pixel width of a plain line.</summary>
     public float DrawLineWidth = 1;
     public bool DrawVertexes;
+    /// <summary>Segments draw the plotter's moves (Draw Plot) instead of their outlines.</summary>
+    public bool DrawPlot;
     public bool Highlight;
     public Color HighlightColor = Color.OrangeRed;
     public Pen VertexPen = new Pen(Color.Blue, 1);
@@ -76,6 +78,27 @@ namespace FMContour
       if (PenStyle != null)
 	PenStyle.Apply(pen);
       return pen;
+    }
+
+    /// <summary>
+    /// Draws the plotter's moves along seg, stepping about 2 pixels: pen-down moves with the pen in
+    /// force at plain width, pen-up moves as thin grey dots.
+    /// </summary>
+    public void
+    DrawPlotCursors(Seg2 seg)
+    {
+      DrawContext plain = (DrawContext)MemberwiseClone();
+      plain.LineWidth = 0;
+      Pen pen = plain.GetPen();
+      Pen up = new Pen(Color.LightGray) { DashStyle = DashStyle.Dot };
+      Vector2? last = null;
+      foreach (PlotCursor pc in seg.Plot(new PlotDevice(2 / Math.Max(Scale, 1e-9f))))
+      {
+	Vector2 pt = pc.Position.TransformPoint(Transform);
+	if (last != null)
+	  Graphics.DrawLine(pc.PenDown ? pen : up, (float)last.Value.x, (float)last.Value.y, (float)pt.x, (float)pt.y);
+	last = pt;
+      }
     }
 
     public Brush

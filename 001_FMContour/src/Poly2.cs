@@ -210,8 +210,8 @@ namespace FMContour {
         }
 
         /// <summary>
-        /// A hatched poly is filled; one rendered as a path is drawn as one wide outline; else each
-        /// segment draws itself.
+        /// A hatched poly is filled; one rendered as a path is drawn as one wide outline; else (and
+        /// always in Draw Plot mode) each segment draws itself.
         /// </summary>
         public void Draw(DrawContext dc) {
             if (!Visible) {
@@ -219,7 +219,7 @@ namespace FMContour {
             }
             DrawContext d = dc.With(Color, PenStyle, LineWidth, dc.IsSelected(this));
             bool filled = HatchBrush.Type == BrushStyle.BrushType.SolidBrush;
-            bool outlined = filled || RenderAsPath;
+            bool outlined = !d.DrawPlot && (filled || RenderAsPath);
             if (outlined) {
                 using (GraphicsPath gp = GetPath()) {
                     gp.Transform(d.Transform);

@@ -115,13 +115,19 @@ namespace FMContour
     public abstract IEnumerable<PlotCursor> Plot(PlotDevice plotDev);
 
     /// <summary>
-    /// Draws the segment with its own colour, style and width in force, highlighted when selected.
+    /// Draws the segment with its own colour, style and width in force, highlighted when selected;
+    /// in Draw Plot mode as the plotter moves along it.
     /// </summary>
     public void
     Draw(DrawContext dc)
     {
-      if (Visible)
-	OnDraw(dc.With(Color, PenStyle, LineWidth, dc.IsSelected(this)));
+      if (!Visible)
+	return;
+      DrawContext d = dc.With(Color, PenStyle, LineWidth, dc.IsSelected(this));
+      if (d.DrawPlot)
+	d.DrawPlotCursors(this);
+      else
+	OnDraw(d);
     }
 
     /// <summary>
