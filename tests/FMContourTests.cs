@@ -167,6 +167,10 @@ namespace Tests
             cw.Reverse();
             Assert.Equal(DIR.CCW, cw.Direction);
             Assert.Equal(1, ((CircleSeg2)cw.Offset(1)).Radius);
+            Assert.Equal(DIR.CCW, ((CircleSeg2)cw.Clone()).Direction);
+            CircleSeg2 inner = (CircleSeg2)cw.Offset(0.5);
+            Assert.Equal(DIR.CCW, inner.Direction);
+            Assert.Equal(1, ((CircleSeg2)inner.Offset(0.5)).Radius);
             Assert.Null(cw.Offset(2));
             List<Seg2> halves = cw.Bisect();
             Assert.Equal(new Vector2(2, 0), halves[0].StartPoint);

@@ -81,7 +81,7 @@ namespace FMContour {
 		/// Clone this Segment
 		/// </summary>
 		protected override Seg2 OnClone() {
-			return new CircleSeg2(circle);
+			return new CircleSeg2(circle) { direction = direction };
 		}
 
 		/// <summary>
@@ -230,7 +230,7 @@ namespace FMContour {
 				if (r.r == 0.0) {
 					return null;
 				}
-				return new CircleSeg2(r);
+				return new CircleSeg2(r) { direction = direction };
 			
 		}
 
