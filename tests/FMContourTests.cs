@@ -340,6 +340,31 @@ namespace Tests
         }
 
         [Fact]
+        public void SettingsKeepRecentFilesForTheNextForm()
+        {
+            string f = Dxf("0|LINE|8|A|10|0|20|0|11|10|21|0|");
+            FMContour.Properties.Settings settings = new FMContour.Properties.Settings { ContourViewFormSettings = "" };
+            using (ContourViewForm form = new ContourViewForm(settings, nameof(settings.ContourViewFormSettings)))
+            {
+                form.fileMRU.AddEntry(f);
+                form.Show();
+                Application.DoEvents();
+                form.Preferences["DrawPlot"].Value = true;
+                form.Close();
+            }
+            using (ContourViewForm form = new ContourViewForm(settings, nameof(settings.ContourViewFormSettings)))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal(f, form.fileMRU.FileNames[0]);
+                ContourSet cs = (ContourSet)Find<GraphicViewControl>(form).GraphicData;
+                Assert.Equal(1, cs.Contours.Count);
+                Assert.True(cs.DrawPlot);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void EditingToolsInsertDeleteAndDrawPaths()
         {
             ContourSet cs = Square();

@@ -86,13 +86,13 @@ namespace FMContour {
 
         [EventProxy(null, null)]
         private void ContourViewForm_Load() {
+            this.Contours = null;  // before the settings, so that the saved Draw Plot has a contour set to go to
             if (Settings != null && Prop != null) {
                 SettingsHelper.SettingsFromString(this, (string)Settings[Prop]);
             }
             else if (Dynamo != null && Prop != null) {
                 SettingsHelper.SettingsFromString(this, (string)Dynamo[Prop].Value);
             }
-            this.Contours = null;
             this.toolStrip1.BuildClassMenu(this, null, null, "ToolBar", false, true);
 
             if (fileMRU.FileNames != null && fileMRU.FileNames.Count > 0) {
