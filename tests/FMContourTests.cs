@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using FMContour;
 using FMDxf;
@@ -157,6 +159,10 @@ namespace Tests
             Contour l = back.Single();
             Assert.Equal(Color.Blue.ToArgb(), l.Color.ToArgb());
             Assert.Equal(new float[] { 4, 2 }, l.PenStyle.DashPattern);
+            File.WriteAllText(f, "0|SECTION|2|TABLES|0|TABLE|2|LTYPE|0|LTYPE|2|DOT|73|2|40|1|49|0|49|-1|0|ENDTAB|0|ENDSEC|0|EOF".Replace("|", "\n"));
+            DXFReader dot = new DXFReader();
+            dot.Load(f);
+            Assert.Equal(new float[] { 2, 2 }, dot.PenStyleOfLinetypeName("DOT").DashPattern);
         }
 
         [Fact]
@@ -344,18 +350,24 @@ namespace Tests
         {
             string f = Dxf("0|LINE|8|A|10|0|20|0|11|10|21|0|");
             FMContour.Properties.Settings settings = new FMContour.Properties.Settings { ContourViewFormSettings = "" };
+            FieldInfo pd = typeof(ContourViewForm).GetField("ParameterDictionary", BindingFlags.NonPublic | BindingFlags.Instance);
+            Action<object> save = v => { using (FileStream fs = File.Create(@"C:\ParameterDictionary.xml")) new BinaryFormatter().Serialize(fs, new Dictionary<string, object[]> { { "a", new[] { v } } }); };
+            save("x");
             using (ContourViewForm form = new ContourViewForm(settings, nameof(settings.ContourViewFormSettings)))
             {
                 form.fileMRU.AddEntry(f);
                 form.Show();
                 Application.DoEvents();
                 form.Preferences["DrawPlot"].Value = true;
+                Assert.Single((Dictionary<string, object[]>)pd.GetValue(form));
                 form.Close();
             }
+            save(new Version());  // not a type the dictionary holds: it is not read
             using (ContourViewForm form = new ContourViewForm(settings, nameof(settings.ContourViewFormSettings)))
             {
                 form.Show();
                 Application.DoEvents();
+                Assert.Empty((Dictionary<string, object[]>)pd.GetValue(form));
                 Assert.Equal(f, form.fileMRU.FileNames[0]);
                 ContourSet cs = (ContourSet)Find<GraphicViewControl>(form).GraphicData;
                 Assert.Equal(1, cs.Contours.Count);

@@ -177,7 +177,7 @@ namespace FMContour {
         private void LoadParameterDictionary() {
             try {
                 using (FileStream fs = File.OpenRead(@"C:\ParameterDictionary.xml")) {
-                    BinaryFormatter form = new BinaryFormatter();
+                    BinaryFormatter form = new BinaryFormatter { Binder = new ParameterDictionaryBinder() };
                     this.ParameterDictionary = (Dictionary<string, object[]>)form.Deserialize(fs);
                 }
             }
@@ -346,6 +346,7 @@ namespace FMContour {
                 gi = gi.Parent;
             }
             cmsp.BuildClassMenu(gi == null ? this.propertyGrid1.SelectedObject : gi.Value, InvocationCallback, null, null, true, true);
+            this.propertyGrid1.ContextMenuStrip?.Dispose();
             this.propertyGrid1.ContextMenuStrip = cmsp.Items.Count == 0 ? null : cmsp;
         }
 
@@ -947,6 +948,7 @@ namespace FMContour {
             }
             cvf.ContourSetStart = cs;
             cvf.ShowDialog();
+            cvf.Dispose();
             XmlDocument settingsWrite = new XmlDocument();
             XmlElement me = settingsWrite.CreateElement("ContourViewForm");
             d.SaveXml(settingsWrite.AppendChild(me), "Settings");

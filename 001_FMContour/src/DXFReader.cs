@@ -113,9 +113,11 @@ namespace FMContour
 
                 // GDI+ dash patterns use positive lengths, so the signs are dropped.
                 float[] pattern = Array.ConvertAll(linetype.Elements, (DXFLinetypeElement lt) => { return (float)Math.Abs(lt.Length); });
-                float minimum = pattern.Min();
+                float minimum = pattern.Where(p => p > 0).Min();
+                // A dot (zero length) is drawn as long as the shortest dash or gap.
+                pattern = Array.ConvertAll(pattern, p => Math.Max(p, minimum));
                 // The pattern is scaled so its shortest element becomes 2. For example, {0.5,
-                // 0.25} times 8 gives {4, 2}. A zero-length element gives an infinite factor.
+                // 0.25} times 8 gives {4, 2}.
                 if (minimum < 2f)
                 {
                     float factor = 2f / minimum;
@@ -608,7 +610,7 @@ namespace FMContour
                 {
                     try
                     {
-                        PrivateFontCollection font_collection = new PrivateFontCollection();
+                        using PrivateFontCollection font_collection = new PrivateFontCollection();
                         // The file name is passed as it is, so it is resolved against the working
                         // directory. Any load failure is reported, and the text falls back to sans
                         // serif.

@@ -309,7 +309,8 @@ namespace FMContour
     {
       // Uses a fixed red pen in place of the context pen, so cut lines stand out from contour
       // lines.
-      line.Draw(dc.Graphics, new Pen(Color.Red, dc.DrawLineWidth), dc.Transform);
+      using (Pen pen = new Pen(Color.Red, dc.DrawLineWidth))
+	line.Draw(dc.Graphics, pen, dc.Transform);
     }
 
     public override IEnumerable<PlotCursor>
