@@ -138,6 +138,11 @@ namespace Tests
 			DXFInsert insert = Entity<DXFInsert>( back );
 			Assert.Equal( new object[] { "B", 2.0, 1.0 }, new object[] { insert.Name, insert.Xscale, insert.Yscale } );
 			Assert.Equal( new Vector3( 1, 1, 0 ), Entity<DXFPolyline>( back ).Vertexes[ 1 ].Vertex );
+
+			back.Sections.ClearTokens();
+			using ( DXFTextWriter wr = new DXFTextWriter( path ) )
+				back.Sections.Write( wr );
+			Assert.Equal( new[] { 2.0, -1 }, Load( null, path ).FindLinetype( "DASHED" ).Elements.Select( e => e.Length ) );
 		}
 
 		[Fact]

@@ -766,7 +766,9 @@ namespace FMDxf
 		{
 			// NOTE: no DXF Token type is ever written that has a default value and therefore is omitted.
 			
-			// write the token information
+			// write the token information (retokenized after ClearTokens)
+			if ( Tokens == null )
+				Tokenize();
 			foreach ( DXFToken t in Tokens )
 				t.Write( dxf );
 			
