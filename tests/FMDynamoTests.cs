@@ -24,6 +24,11 @@ namespace Tests
 
         private static void Method(int count = 3) { }
 
+        public class Prefs : Dynamo
+        {
+            public int Size { get; set; }
+        }
+
         [Fact]
         public void DynamoShowsOwnerPropertiesAndSetsThem()
         {
@@ -76,6 +81,11 @@ namespace Tests
             Assert.Equal(0, p.Value);
             Assert.False(p.ShouldSerialize);
             Assert.Equal(12, p.ValueFromString("12"));
+
+            Prefs prefs = new Prefs();
+            prefs.Add(new DynInfoProperty(prefs, typeof(Prefs).GetProperty("Size")));
+            TypeDescriptor.GetProperties(prefs)["Size"].SetValue(prefs, 4);
+            Assert.Equal(4, prefs.Size);
         }
 
         [Fact]

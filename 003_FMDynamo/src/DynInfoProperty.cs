@@ -69,14 +69,13 @@ namespace FMDynamo
         {
             get
             {
-                // GetValue and SetValue are called with a null target, so this works only for
-                // static properties; an instance property would throw.
-                if (PropInfo != null) return PropInfo.GetValue(null);
+                // An instance property is one of the Dynamo, the component of this descriptor.
+                if (PropInfo != null) return PropInfo.GetValue(Dyn);
                 return _Value;
             }
             set
             {
-                if (PropInfo != null) PropInfo.SetValue(null, value);
+                if (PropInfo != null) PropInfo.SetValue(Dyn, value);
                 else _Value = value;
             }
         }
