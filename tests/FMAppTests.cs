@@ -4,6 +4,9 @@ using FMApp;
 using FMGraphicView;
 using Xunit;
 
+// Windows Forms under Mono must not start on two test threads at once
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class FMAppTests
