@@ -440,7 +440,7 @@ namespace FMContour {
             this.LastOp.Params = inv.Params;
             if (inv.ReturnValue != null && 
                     (inv.ReturnValue is Seg2 || inv.ReturnValue is Poly2 || inv.ReturnValue is Contour || inv.ReturnValue is ContourSet)) {
-                object obj = (object)inv.ReturnValue;
+                object obj = inv.ReturnValue;
                 if (!Contours.Contains(obj) ||   // if the object is not in the ContourSet or it is another ContourSet
                     (obj is ContourSet && obj != Contours)) {
                     // open a new ContourViewForm
@@ -571,8 +571,7 @@ namespace FMContour {
                     Filtered.Add(s);
                 }
             }
-            string o = String.Join("\r\n", Filtered.ToArray());
-            return o;
+            return String.Join("\r\n", Filtered.ToArray());
         }
 
         [DynPropertyName("Preferences")]
@@ -924,7 +923,7 @@ namespace FMContour {
                         e.Handled = true;
                     }
                     break;
-                case (char)27:  // Esc
+                case (char)Keys.Escape:
                     e.Handled = true;
                     break;
             }

@@ -138,10 +138,7 @@ namespace FMContour
     {
       get
       {
-	Vector2 v;
-
-	v = line.Direction;
-	return v;
+	return line.Direction;
       }
     }
 
@@ -150,10 +147,7 @@ namespace FMContour
     {
       get
       {
-	Vector2 v;
-
-	v = line.Direction;
-	return v;
+	return line.Direction;
       }
     }
 
@@ -245,12 +239,8 @@ namespace FMContour
 
       if (dc.DrawVertexes)
       {
-	Vector2 v;
-
-	v = StartPoint;
-	v.Draw(dc.Graphics, dc.VertexPen, null, dc.Transform);
-	v = EndPoint;
-	v.Draw(dc.Graphics, dc.VertexPen, null, dc.Transform);
+	StartPoint.Draw(dc.Graphics, dc.VertexPen, null, dc.Transform);
+	EndPoint.Draw(dc.Graphics, dc.VertexPen, null, dc.Transform);
       }
 
 

@@ -56,10 +56,7 @@ namespace FMContour
       // midpoint and drag it.
       if (distSeg <= HitDistance)
       {
-	Poly2 Poly;
-
-	Poly = SegTo.Poly;
-	Poly.BisectSeg(SegTo);
+	SegTo.Poly.BisectSeg(SegTo);
 	Contours.OnContourChanged();
       }
 

@@ -215,7 +215,7 @@ namespace FMDxf
 							// List properties (code -1) get an expandable descriptor so the
 							// property grid can open their elements. This runs once per item type,
 							// because the result is cached.
-							Type genType = typeof( ExpandableTypeDescriptionProvider<> ).GetGenericTypeDefinition().MakeGenericType( new Type[]{ pi.PropertyType } );
+							Type genType = typeof( ExpandableTypeDescriptionProvider<> ).MakeGenericType( new Type[]{ pi.PropertyType } );
 							TypeDescriptionProvider provider = (TypeDescriptionProvider)Activator.CreateInstance( genType );
 				            TypeDescriptor.AddProvider( provider, pi.PropertyType );
 						}
@@ -403,7 +403,7 @@ namespace FMDxf
 				}
 				
 				// set our new property on our object
-				((dynamic)d.pi).SetValue( o, v, null );
+				d.pi.SetValue( o, v, null );
 
 				// the next time we wake up, start where we left off scanning
 				start = t;
