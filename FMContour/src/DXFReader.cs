@@ -464,33 +464,33 @@ namespace FMContour
 
         public void OnMText(EntityContext ec)
         {
-            DXFMText MTextSeg = (DXFMText)ec.e;
-            if (MTextSeg.Width != 0)
+            DXFMText mtext = (DXFMText)ec.e;
+            if (mtext.Width != 0)
                 ec.Error("MTEXT: Width != 0");
-            if (MTextSeg.DrawingDirection != 1)
+            if (mtext.DrawingDirection != 1)
                 ec.Error("MTEXT: DrawingDirection != 1");
             double ang = 0;
-            if (!MTextSeg.XaxisDirection.IsZero)
+            if (!mtext.XaxisDirection.IsZero)
             {
-                if (MTextSeg.XaxisDirection.z != 0)
+                if (mtext.XaxisDirection.z != 0)
                     ec.Error("MTEXT: non-zero Z in XaxisDirection");
                 // A non-zero X axis direction sets the text angle, and Rotation is used only when
                 // no direction is given.
-                ang = ((Vector2)MTextSeg.XaxisDirection).PolarAngle;
+                ang = ((Vector2)mtext.XaxisDirection).PolarAngle;
             }
             else
             {
-                ang = MTextSeg.Rotation;
+                ang = mtext.Rotation;
             }
-            if (MTextSeg.LineSpacingStyle != 1)
+            if (mtext.LineSpacingStyle != 1)
                 ec.Error("MTEXT: LineSpacingStyle != 1");
-            if (MTextSeg.LineSpacingFactor != 1)
+            if (mtext.LineSpacingFactor != 1)
                 ec.Error("MTEXT: LineSpacingFactor != 1");
-            if (MTextSeg.BackgroundFill != 0)
+            if (mtext.BackgroundFill != 0)
                 ec.Error("MTEXT: BackgroundFill != 0");
 
             // AttachmentPoint is cast directly to TextPlacement, so the two numberings must match.
-            MText t = new MText((Vector2)MTextSeg.InsertionPoint, MTextSeg.InitialHeight, MTextSeg.Text, ang, (TextPlacement)MTextSeg.AttachmentPoint);
+            MText t = new MText((Vector2)mtext.InsertionPoint, mtext.InitialHeight, mtext.Text, ang, (TextPlacement)mtext.AttachmentPoint);
             AddSeg(ec, t);
 
         }
@@ -507,9 +507,9 @@ namespace FMContour
             }
             if (e.PolyfaceMeshMVertexCount != 0
                 || e.PolyfaceMeshNVertexCount != 0
-                || e.SmootSurfaceMDensity != 0
-                || e.SmootSurfaceNDensity != 0
-                || e.CurvesAndSmootSurfaceType != 0)
+                || e.SmoothSurfaceMDensity != 0
+                || e.SmoothSurfaceNDensity != 0
+                || e.CurvesAndSmoothSurfaceType != 0)
                 ec.Error("POLYLINE: meshes not supported");            
             // The vertex loop follows the same pattern as OnLWPolyline. Here the per-vertex widths
             // are reported as unsupported before they are applied.

@@ -41,22 +41,22 @@ namespace FMContour
     protected override bool
     MouseDown(MouseEventArgs e)
     {
-      Seg2 SegTo;
+      Seg2 SegNearest;
       Vector2 ptWorld;
       double distSeg;
 
       ptWorld = ptMouse.TransformPoint(View.TransformInverse);
 
-      distSeg = Contours.NearestSeg(ptWorld, out SegTo, false);
+      distSeg = Contours.NearestSeg(ptWorld, out SegNearest, false);
 
-      if (SegTo == null)
+      if (SegNearest == null)
 	return false;
 
       // Clicking near a segment first splits it, so the following vertex search can pick the new
       // midpoint and drag it.
       if (distSeg <= HitDistance)
       {
-	SegTo.Poly.BisectSeg(SegTo);
+	SegNearest.Poly.BisectSeg(SegNearest);
 	Contours.OnContourChanged();
       }
 

@@ -33,15 +33,15 @@ namespace FMDxf
 
 		/// <summary>smooth surface M density</summary>
 		[DXFCode( 73, false, 0 )]
-		public int SmootSurfaceMDensity { get; set; }
+		public int SmoothSurfaceMDensity { get; set; }
 
 		/// <summary>smooth surface N density</summary>
 		[DXFCode( 74, false, 0 )]
-		public int SmootSurfaceNDensity { get; set; }
+		public int SmoothSurfaceNDensity { get; set; }
 
 		/// <summary>curves and smooth surface type</summary>
 		[DXFCode( 75, false, 0 )]
-		public int CurvesAndSmootSurfaceType { get; set; }
+		public int CurvesAndSmoothSurfaceType { get; set; }
 
 		/// <summary>the vertices</summary>
 		[DXFCode( -1, false, 0 )]
