@@ -2,6 +2,7 @@ using FMProperty;
 using FMReflection;
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Reflection;
 
 namespace FMDynamo
@@ -33,7 +34,7 @@ namespace FMDynamo
         /// the parameter.
         /// </summary>
         public DynInfoProperty(Dynamo dyn, object value, System.Reflection.ParameterInfo info)
-            : base(info.Name, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<Attribute>(info.GetCustomAttributes(false))))
+            : base(info.Name, info.GetCustomAttributes(false).Cast<Attribute>().ToArray())
         {
             Dyn = dyn;
             _PropertyType = info.ParameterType;
@@ -44,7 +45,7 @@ namespace FMDynamo
         /// PropInfo.
         /// </summary>
         public DynInfoProperty(Dynamo dyn, System.Reflection.PropertyInfo info)
-            : base(info.Name, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<Attribute>(info.GetCustomAttributes(false))))
+            : base(info.Name, info.GetCustomAttributes(false).Cast<Attribute>().ToArray())
         {
             Dyn = dyn;
             _PropertyType = info.PropertyType;
@@ -54,7 +55,7 @@ namespace FMDynamo
         /// A null attribute list is passed on as null rather than as an empty array.
         /// </summary>
         public DynInfoProperty(Dynamo dyn, object value, string name, Type propertyType, System.Collections.Generic.IEnumerable<Attribute> attributes)
-            : base(name, (attributes == null ? null : System.Linq.Enumerable.ToArray(attributes)))
+            : base(name, (attributes == null ? null : attributes.ToArray()))
         {
             Dyn = dyn;
             _PropertyType = propertyType;
